@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class DisableObjectIfPremium : MonoBehaviour
+{
+    void OnEnable()
+    {
+    }
+}
