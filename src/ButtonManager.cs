@@ -1,5 +1,6 @@
 using UnityEngine;
 using CardGameFramework;
+using VoxelBusters.NativePlugins;
 
 public class ButtonManager : MonoBehaviour
 {

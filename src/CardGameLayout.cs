@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using CardGameFramework;
-using GameDataClasses;
-using UICallbacks;
 using UnityEngine;
 
 /// <summary>

@@ -740,7 +740,7 @@ public class ClassicSolitaireLogic : CardGamelogic
             {
                 Debug.Log("This is not possible. This line should never be printed :D");
                 card.isInTransition = true;
-                card.PlayInvalidAnimation();
+                card.PlayInvalidAnimation(AnimationHashID.DragCardTrigger);
                 OnInvalidMoveEvent(this);
             }
         }
@@ -1386,7 +1386,7 @@ public class ClassicSolitaireLogic : CardGamelogic
     public override IEnumerator ShowDrawCardHint()
     {
         // These preview animations are skipped in the CLASSIC game mode.
-        if (GameModeManager.currentGameMode == GameMode.CLASSIC)
+        if (GameModeManager.currentGameMode == GameModeManager.GameMode.Classic)
             yield break;
         List<CardBehaviour> dimCard = GetDimCards();
         for (int i = 0; i < dimCard.Count; i++)
@@ -1408,7 +1408,7 @@ public class ClassicSolitaireLogic : CardGamelogic
 
     public override IEnumerator ShowRefreshDeckHint()
     {
-        if (GameModeManager.currentGameMode == GameMode.CLASSIC)
+        if (GameModeManager.currentGameMode == GameModeManager.GameMode.Classic)
             yield break;
         List<CardBehaviour> dimCard = GetDimCards();
         for (int i = 0; i < dimCard.Count; i++)

@@ -625,7 +625,7 @@ public class PyramidLogic : CardGameFramework.CardGamelogic
 	/// </summary>
 	public override bool CheckForAutocomplete()
     {
-        if (GameModeManager.currentGameMode == GameModeManager.GameMode.Zen)
+        if (GameModeManager.currentGameMode == GameModeManager.GameMode.Strategy)
         {
             // In Zen mode the simulation is skipped when too many table cards remain.
             if (CardsOnTable.Count >= Constants.AutocompleteStrategyMax)
@@ -1650,7 +1650,7 @@ public class PyramidLogic : CardGameFramework.CardGamelogic
     override public IEnumerator ShowRefreshDeckHint()
     {
 
-        if (GameModeManager.currentGameMode == GameModeManager.GameMode.Zen)
+        if (GameModeManager.currentGameMode == GameModeManager.GameMode.Strategy)
         {
             yield break;
         }
@@ -1686,7 +1686,7 @@ public class PyramidLogic : CardGameFramework.CardGamelogic
     override public IEnumerator ShowDrawCardHint()
     {
 
-        if (GameModeManager.currentGameMode == GameModeManager.GameMode.Zen)
+        if (GameModeManager.currentGameMode == GameModeManager.GameMode.Strategy)
         {
             yield break;
         }
@@ -1793,7 +1793,7 @@ public class PyramidLogic : CardGameFramework.CardGamelogic
                     yield return StartCoroutine(ShowRefreshDeckHint());
                 }
             }
-            else if (GameModeManager.currentGameMode == GameModeManager.GameMode.Zen)
+            else if (GameModeManager.currentGameMode == GameModeManager.GameMode.Strategy)
             {
                 HintController.outOfMovePanel.EnableOutOfMoveUI();
                 ++HintCount;

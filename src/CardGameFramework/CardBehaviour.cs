@@ -542,7 +542,7 @@ namespace CardGameFramework
                 this.GetComponent<Animator>().enabled = true;
         }
 
-        public IEnumerator MoveCardCoroutine(Vector3 finalPosition, float animationDuration, AnimationCurve curve = null, bool disableColliderAfterMove = false, Action callBack = null, float showRegularParticle = 0, float showGoldenParticle = 0)
+        public IEnumerator MoveCardCoroutine(Vector3 finalPosition, float animationDuration = 0.2f, AnimationCurve curve = null, bool disableColliderAfterMove = false, Action callBack = null, float showRegularParticle = 0, float showGoldenParticle = 0)
         {
             // The collider is off during the move, so the card cannot be pressed mid-flight.
             this.GetComponent<Collider>().enabled = false;

@@ -48,7 +48,7 @@ namespace CardGameFramework
             StartCoroutine(StartShowCardParticle(card, callback, num));
         }
 
-        public IEnumerator StartShowCardParticle(CardBehaviour card, Action callback, int num = 1)
+        public IEnumerator StartShowCardParticle(CardBehaviour card, Action callback = null, int num = 1)
         {
             // Only particleForCard1 is checked. A num of 2 also relies on particleForCard2 being
             // filled in.

@@ -675,7 +675,7 @@ namespace CardGameFramework
         /// the new top drawn card becomes interactive unless EnableNextDrawnCard is false. The
         /// parent changes only if newParent is not null.
         /// </summary>
-        public void TransferCardToNewCardList(CardBehaviour card, List<CardBehaviour> newCardList, Transform newParent
+        public void TransferCardToNewCardList(CardBehaviour card, List<CardBehaviour> newCardList, Transform newParent = null
             , bool EnableNextDrawnCard = true)
         {
             card.myCardList.Remove(card);

@@ -1,0 +1,9 @@
+namespace CardGameFramework
+{
+	public enum MoveType
+	{
+		DrawCard,
+		RefreshDeck,
+		ValidGameMove
+	}
+}
