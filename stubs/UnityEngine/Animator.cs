@@ -26,6 +26,10 @@ namespace UnityEngine
     public class AnimatorState
     {
         public string name;
+        /// <summary>The state it is entered from; none for any state.</summary>
+        public string from;
+        /// <summary>Entered when the animator first runs, without a parameter.</summary>
+        public bool entry;
         public int parameter;
         /// <summary>The value the parameter must take; none for a trigger.</summary>
         public float? value;
@@ -43,6 +47,8 @@ namespace UnityEngine
         [NonSerialized] Dictionary<int, float> parameters = new Dictionary<int, float>();
         [NonSerialized] List<KeyValuePair<int, float>> pending = new List<KeyValuePair<int, float>>();
         [NonSerialized] AnimatorState current;
+        [NonSerialized] string lastState;
+        [NonSerialized] bool started;
         [NonSerialized] float elapsed;
         [NonSerialized] int enteredFrame;
         [NonSerialized] List<AnimatorState> exiting = new List<AnimatorState>();
@@ -57,10 +63,13 @@ namespace UnityEngine
             return hash;
         }
 
-        /// <summary>Host-side: a state of this animator's controller.</summary>
-        public void AddState(string stateName, string parameter, float? value, float length, params StateMachineBehaviour[] behaviours)
+        /// <summary>Host-side: a state of this animator's controller, entered when the parameter is
+        /// set (to the value, if given); with no parameter, the entry state.</summary>
+        public AnimatorState AddState(string stateName, string parameter, float? value, float length, params StateMachineBehaviour[] behaviours)
         {
-            states.Add(new AnimatorState { name = stateName, parameter = StringToHash(parameter), value = value, length = length, behaviours = behaviours.ToList() });
+            AnimatorState s = new AnimatorState { name = stateName, entry = parameter == null, parameter = parameter == null ? 0 : StringToHash(parameter), value = value, length = length, behaviours = behaviours.ToList() };
+            states.Add(s);
+            return s;
         }
 
         public string CurrentStateName { get { return current != null ? current.name : null; } }
@@ -82,10 +91,17 @@ namespace UnityEngine
 
         void Evaluate(int id, float value)
         {
-            AnimatorState state = states.FirstOrDefault(s => s.parameter == id && (float.IsNaN(value) ? s.value == null : s.value == value));
+            List<AnimatorState> matching = states.Where(s => !s.entry && s.parameter == id && (float.IsNaN(value) ? s.value == null : s.value == value)).ToList();
+            AnimatorState state = matching.FirstOrDefault(s => s.from != null && s.from == lastState) ?? matching.FirstOrDefault(s => s.from == null);
             if (state == null || state == current) return;
+            Enter(state);
+        }
+
+        void Enter(AnimatorState state)
+        {
             if (current != null) exiting.Add(current);
             current = state;
+            lastState = state.name;
             elapsed = 0;
             enteredFrame = Time.frameCount;
             foreach (StateMachineBehaviour b in state.behaviours.ToList()) b.OnStateEnter(this, Info(state), 0);
@@ -95,7 +111,7 @@ namespace UnityEngine
 
         static AnimatorStateInfo Info(AnimatorState s) { return new AnimatorStateInfo { name = s.name, length = s.length }; }
 
-        internal static bool AnyRunning { get { return all.Any(a => a.isLive && a.isActiveAndEnabled && (a.current != null || a.exiting.Count > 0 || a.pending.Count > 0)); } }
+        internal static bool AnyRunning { get { return all.Any(a => a.isLive && a.isActiveAndEnabled && (a.current != null || a.exiting.Count > 0 || a.pending.Count > 0 || !a.started && a.states.Any(s => s.entry))); } }
         bool isLive { get { return !destroyed && gameObject != null && !gameObject.destroyed && !gameObject.isPrefab; } }
 
         internal static void UpdateAll()
@@ -107,6 +123,12 @@ namespace UnityEngine
 
         void Tick()
         {
+            if (!started)
+            {
+                started = true;
+                AnimatorState entry = states.FirstOrDefault(s => s.entry);
+                if (entry != null) Enter(entry);
+            }
             foreach (KeyValuePair<int, float> p in pending.ToList()) { pending.Remove(p); Evaluate(p.Key, p.Value); }
             foreach (AnimatorState s in exiting.ToList()) { exiting.Remove(s); Exit(s); }
             if (current == null || enteredFrame == Time.frameCount) return;

@@ -139,7 +139,9 @@ namespace UnityEngine
         float playingUntil = -1;
         public bool isPlaying { get { return Time.time < playingUntil; } }
         public bool isStopped { get { return !isPlaying; } }
-        public void Play() { playingUntil = Time.time + duration; Console.WriteLine("particles: " + name); }
+        /// <summary>Host-side: the systems played since the host last read them.</summary>
+        public static readonly List<string> Played = new List<string>();
+        public void Play() { playingUntil = Time.time + duration; Played.Add(name); }
         public void Stop() { playingUntil = -1; }
     }
 

@@ -52,8 +52,17 @@ namespace UnityEngine
             foreach (GameObject go in sceneObjects.ToList())
                 if (!go.destroyed && go.transform.parent == null && !go.keepOnLoad) DestroyNow(go);
             ActiveScene = index;
-            scenes[index]();
+            // As the engine loads a scene: every object is built and wired first, then each
+            // wakes (Awake, OnEnable) in the order it was made.
+            int first = sceneObjects.Count;
+            Loading = true;
+            try { scenes[index](); }
+            finally { Loading = false; }
+            foreach (GameObject go in sceneObjects.Skip(first).ToList())
+                if (!go.destroyed && go.transform.parent == null) Activate(go);
         }
+
+        internal static bool Loading;
 
         /// <summary>Runs one frame: pointer messages, Start, Invoke, Update, coroutines, animators,
         /// end of frame, then destruction and scene loading.</summary>
@@ -150,6 +159,7 @@ namespace UnityEngine
 
         internal static void Wake(Component c)
         {
+            if (Loading) return;
             Behaviour b = c as Behaviour;
             if (b == null || b.awoken) return;
             b.awoken = true;
@@ -164,7 +174,7 @@ namespace UnityEngine
         /// <summary>Awake and OnEnable for an object that has become active, then its children.</summary>
         internal static void Activate(GameObject go)
         {
-            if (!go.activeInHierarchy) return;
+            if (Loading || !go.activeInHierarchy) return;
             foreach (Component c in go.components.ToList())
             {
                 if (!go.activeInHierarchy) return;

@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine's WWW and WWWForm: real HTTP. The setting GAME_SERVER_URL (for
-// example http://127.0.0.1:5080) points every request's scheme, host and port at the server
-// stand-in on this machine, keeping path and query. A coroutine that yields a WWW resumes when
+// Stand-in for the Unity engine's WWW and WWWForm: real HTTP. The setting GAME_SERVER_URL
+// (default http://127.0.0.1:5080) points every request's scheme, host and port at the server
+// stand-in on this machine, keeping path and query, so nothing leaves this machine. A coroutine that yields a WWW resumes when
 // it is done; the frame waits for the answer, so the simulated clock stays the same.
 using System;
 using System.Collections.Generic;
@@ -39,7 +39,7 @@ namespace UnityEngine
         static string Redirect(string url)
         {
             string server = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
-            if (string.IsNullOrEmpty(server)) return url;
+            if (string.IsNullOrEmpty(server)) server = "http://127.0.0.1:5080";
             Uri u = new Uri(url);
             return server.TrimEnd('/') + u.PathAndQuery;
         }

@@ -1,0 +1,310 @@
+// The prefabs the game loads through Resources, built in code as the host's stand-in for the
+// project's assets: the 52 cards, every UI panel named in PyramidUIPrefabs,
+// PyramidSettingUIPrefabs and PyramidTutorialUIPrefabs, and the prompts. A panel holds the
+// game's components and the buttons and texts they use; its animator ends its states in the
+// game's StateMachineBehaviours, as the controller assets did. Art is blank.
+using System;
+using CardGameFramework;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using static Build;
+
+public static class Prefabs
+{
+    const float StateLength = 0.3f;
+
+    public static void Register(bool klondike)
+    {
+        Engine.BuildingPrefabs = true;
+        try
+        {
+            foreach (CardType suit in new[] { CardType.Spades, CardType.Heart, CardType.Diamond, CardType.Club })
+                for (int value = 1; value <= 13; value++)
+                {
+                    string asset = new Card(suit, value).GetCardAsset();
+                    Engine.RegisterResource("NewCards/" + asset, CardPrefab(asset, klondike ? typeof(CardBehaviour) : typeof(PyramidCardBehaviour)));
+                }
+            MainPanels();
+            SettingPanels();
+            TutorialPanels();
+            Prompts();
+        }
+        finally { Engine.BuildingPrefabs = false; }
+    }
+
+    static GameObject CardPrefab(string name, Type behaviour)
+    {
+        GameObject card = Obj(name, null, behaviour, typeof(Animator), typeof(BoxCollider));
+        card.GetComponent<BoxCollider>().size = new Vector3(0.25f, 0.35f, 0.01f);
+        Add<MeshRenderer>(Obj("Back", card.transform)).material = Material("CardBack");
+        GameObject face = Obj("Face", card.transform, typeof(MeshRenderer));
+        face.GetComponent<MeshRenderer>().material = Material(name);
+        Obj("LargeSuit", face.transform, typeof(CardParallax)).GetComponent<CardParallax>().myType = CardParallax.CardComponentType.LargeSuit;
+        Obj("SmallSuit", face.transform, typeof(CardParallax)).GetComponent<CardParallax>().myType = CardParallax.CardComponentType.SmallSuit;
+        Obj("Number", face.transform, typeof(CardParallax)).GetComponent<CardParallax>().myType = CardParallax.CardComponentType.CardNumber;
+        Animator animator = card.GetComponent<Animator>();
+        animator.AddState("InvalidTap", "TapCardTrigger", null, 0.4f, new OnFinishInvalidMoveOnTap());
+        animator.AddState("InvalidDrag", "DragCardTrigger", null, 0.4f, new OnFinishInvalidMoveOnDrag());
+        PyramidCardBehaviour pyramid = card.GetComponent<PyramidCardBehaviour>();
+        if (pyramid != null)
+        {
+            pyramid.GlowObject = Obj("Glow", card.transform);
+            pyramid.GlowObject.SetActive(false);
+            pyramid.activeMat = Material("CardBackActive");
+            pyramid.inactiveMat = Material("CardBackInactive");
+            pyramid.activeFaceMat = Material(name + "Active");
+            pyramid.inactiveFaceMat = Material(name + "Inactive");
+        }
+        return card;
+    }
+
+    /// <summary>A UI element: UIElementBehaviour and an animator whose GameExit ends in
+    /// DestroyObjectOnExitAnimation.</summary>
+    static GameObject Panel(string name, string path = null)
+    {
+        GameObject panel = Ui(name, null, typeof(UIElementBehaviour), typeof(Animator));
+        panel.GetComponent<Animator>().AddState("Exit", "GameExit", null, StateLength, new DestroyObjectOnExitAnimation());
+        Engine.RegisterResource(path ?? name, panel);
+        return panel;
+    }
+
+    static OnExitChangeState To(UIState state, bool settings = false) { return new OnExitChangeState { state = state, ChangeSettingUIState = settings }; }
+
+    static void MainPanels()
+    {
+        Panel("DarkBackground");
+
+        GameObject loading = Panel("LoadingImage");
+        Add<LoadingImageBehaviour>(loading);
+        Animator loadingAnimator = loading.GetComponent<Animator>();
+        loadingAnimator.AddState("Resume", "HasSaveData", 0, 1f, To(UIState.SHOW_AD_BEFORE_GAME_SCREEN));
+        loadingAnimator.AddState("Loaded", "HasSaveData", 1, 1f, new GoToTutorialOnExit());
+
+        HomeScreen();
+        GameScreen();
+
+        GameObject outOfMove = Panel("OutOfMoveNotif");
+        OutOfMovePanelBehaviour notice = Add<OutOfMovePanelBehaviour>(outOfMove);
+        notice.OutOfMoveUI = Ui("Out Of Moves", outOfMove.transform);
+        Text(notice.OutOfMoveUI.transform, "Message", "No more moves!");
+        notice.OkButton = Button(notice.OutOfMoveUI.transform, "OK");
+
+        GameObject video = Panel("RewardedVideoPanel");
+        RewardedVideoPanel offer = Add<RewardedVideoPanel>(video);
+        offer.animator = video.GetComponent<Animator>();
+        offer.blockRaycast = Add<CanvasGroup>(video);
+        Text(video.transform, "Message", "Watch a video for more?");
+        offer.okButton = Button(video.transform, "Watch");
+        offer.cancelButton = Button(video.transform, "Cancel");
+        offer.removeAdsButton = Button(video.transform, "Remove Ads");
+
+        GameObject notReady = Panel("RewardedVideoNotReadyPanel");
+        RewardedVideoNotReadyPanel notReadyPanel = Add<RewardedVideoNotReadyPanel>(notReady);
+        notReadyPanel.animator = notReady.GetComponent<Animator>();
+        notReadyPanel.blockRaycast = Add<CanvasGroup>(notReady);
+        Text(notReady.transform, "Message", "No video is ready. Try again later.");
+        notReadyPanel.OkButton = Button(notReady.transform, "OK");
+
+        GameObject overlay = Panel("Panel-Home Menu Overlay");
+        ButtonManager overlayButtons = Add<ButtonManager>(overlay);
+        Button(overlay.transform, "Home", overlayButtons.OnClickReturnHome);
+        Button(overlay.transform, "Restart", overlayButtons.OnClickRestartGame);
+        Button(overlay.transform, "Settings", overlayButtons.OnClickGoToSettings);
+        Button(overlay.transform, "Close", overlayButtons.OnClickExitOverlayMenu);
+        Animator overlayAnimator = overlay.GetComponent<Animator>();
+        overlayAnimator.states.Clear();
+        overlayAnimator.AddState("ExitHome", "GameExit", null, StateLength, To(UIState.HOME), new DestroyObjectOnExitAnimation());
+        overlayAnimator.AddState("Restart", "GameRestart", null, StateLength, To(UIState.GAME), new DestroyObjectOnExitAnimation());
+        overlayAnimator.AddState("Close", "TriggerExitSubMenu", null, StateLength, To(UIState.GAME), new DestroyObjectOnExitAnimation());
+        overlayAnimator.AddState("Settings", "TriggerGameSetting", null, StateLength, To(UIState.SETTINGS, true));
+
+        GameObject win = EndPanel("Panel-Game Win");
+        PanelGameWinBehaviour points = Add<PanelGameWinBehaviour>(win);
+        points.animator = win.GetComponent<Animator>();
+        points.ScoreUI = Text(win.transform, "Score");
+        points.MovesUI = Text(win.transform, "Moves");
+        points.TimerUI = Text(win.transform, "Time");
+        points.BonusFromMoveUI = Text(win.transform, "Move Bonus");
+        points.BonusFromTimeUI = Text(win.transform, "Time Bonus");
+        points.animator.AddState("Show", null, null, 0.5f, new AnimationEvent { method = "ShowPoints" });
+        points.animator.AddState("Bonus", "TriggerCalculateBonusPoint", null, 0.5f, new AnimationEvent { method = "AddBonusPoints" }).from = "Show";
+        EndPanel("Panel-Game Lose");
+
+        GameObject rating = Panel("AppRatingPanel");
+        AppRating rate = Add<AppRating>(rating);
+        Text(rating.transform, "Message", "Enjoying the game? Rate it!");
+        rate.YesButton = Button(rating.transform, "Yes");
+        rate.NoButton = Button(rating.transform, "No");
+        rate.LaterButton = Button(rating.transform, "Later");
+
+        GameObject best = Panel("Panel-Achievements");
+        foreach (GameServicesManager.LeaderboardType board in Enum.GetValues(typeof(GameServicesManager.LeaderboardType)))
+            Add<OnClickShowLeaderboardUI>(Ui(board.ToString(), best.transform, typeof(Button))).leaderboardType = board;
+        Ui("Achievements", best.transform, typeof(Button), typeof(OnClickShowAchievementUI));
+        Back(best.transform, UIState.HOME);
+        GameObject boards = Panel("Panel-LeaderBoards");
+        foreach (GameServicesManager.LeaderboardType board in Enum.GetValues(typeof(GameServicesManager.LeaderboardType)))
+            Add<OnClickShowLeaderboardUI>(Ui(board.ToString(), boards.transform, typeof(Button))).leaderboardType = board;
+        Back(boards.transform, UIState.BEST_SCORE);
+
+        GameObject info = Panel("Panel-Info");
+        Text(info.transform, "About", "Pyramid Solitaire: pair cards that add up to 13. A king goes alone.");
+        Back(info.transform, UIState.HOME);
+
+        GameObject prompt = Panel("Panel-Home Screen Tutorial");
+        ButtonManager promptButtons = Add<ButtonManager>(prompt);
+        Text(prompt.transform, "Message", "Would you like to play the tutorial?");
+        Button(prompt.transform, "Yes", promptButtons.OnClickTutorialButton);
+        Back(prompt.transform, UIState.HOME).name = "No";
+        prompt.GetComponent<Animator>().AddState("Tutorial", "TriggerGameTutorial", null, StateLength, To(UIState.GAME_TUTORIAL));
+    }
+
+    static GameObject Back(Transform parent, UIState state)
+    {
+        GameObject back = Ui("Back", parent, typeof(Button), typeof(ChangeGameStateOnClick));
+        back.GetComponent<ChangeGameStateOnClick>().newState = state;
+        return back;
+    }
+
+    static GameObject EndPanel(string name)
+    {
+        GameObject panel = Panel(name);
+        ButtonManager buttons = Add<ButtonManager>(panel);
+        Button(panel.transform, "Home", buttons.OnClickReturnHome);
+        Button(panel.transform, "New Game", buttons.OnClickRestartGame);
+        Animator animator = panel.GetComponent<Animator>();
+        animator.states.Clear();
+        animator.AddState("ExitHome", "GameExit", null, StateLength, To(UIState.HOME), new DestroyObjectOnExitAnimation());
+        animator.AddState("Restart", "GameRestart", null, StateLength, To(UIState.GAME), new DestroyObjectOnExitAnimation());
+        return panel;
+    }
+
+    static void HomeScreen()
+    {
+        GameObject home = Panel("Panel-Home Screen");
+        ButtonManager buttons = Add<ButtonManager>(home);
+        Button(home.transform, "Classic", buttons.OnClickClassicMode);
+        Button(home.transform, "Strategy", buttons.OnClickStrategyMode);
+        Button(home.transform, "Settings", buttons.OnClickGoToSettings);
+        Button(home.transform, "Best Score", buttons.OnClickBestScore);
+        Button(home.transform, "Tutorial", buttons.OnClickTutorialButton);
+        Button(home.transform, "Terms", buttons.OpenTermServiceLink);
+        Button(home.transform, "Restore", buttons.OnRestoreIAPButtonPress);
+        Back(home.transform, UIState.GAME_INFO).name = "Info";
+        GameObject removeAds = Ui("Remove Ads", home.transform, typeof(Button), typeof(OnClickRemoveAds), typeof(DisableObjectIfPremium));
+        removeAds.GetComponent<OnClickRemoveAds>().animator = home.GetComponent<Animator>();
+        MainMenuXPBehaviour xp = Add<MainMenuXPBehaviour>(home);
+        xp.LeftCardButton = Ui("Left Card", home.transform);
+        xp.RightCardButton = Ui("Right Card", home.transform);
+        xp.xpMenu = Ui("Cross Promotion", home.transform);
+        xp.image = Ui("Promo Image", xp.xpMenu.transform, typeof(Image), typeof(CanvasGroup)).GetComponent<Image>();
+        xp.xpAppName = Text(xp.xpMenu.transform, "App Name");
+        xp.xpAppButton = Button(xp.xpMenu.transform, "Get App");
+        Animator animator = home.GetComponent<Animator>();
+        animator.AddState("Classic", "TriggerClassicMode", null, StateLength, To(UIState.SHOW_AD_BEFORE_GAME_SCREEN));
+        animator.AddState("Strategy", "TriggerStrategyMode", null, StateLength, To(UIState.SHOW_AD_BEFORE_GAME_SCREEN));
+        animator.AddState("Tutorial", "TriggerGameTutorial", null, StateLength, To(UIState.GAME_TUTORIAL));
+        animator.AddState("BestScore", "TriggerBestScore", null, StateLength, To(UIState.BEST_SCORE));
+        animator.AddState("Settings", "TriggerGameSetting", null, StateLength, To(UIState.SETTINGS, true));
+        animator.AddState("OfflinePrompt", "TriggerGameScreenPrompt", null, 1.5f);
+    }
+
+    static void GameScreen()
+    {
+        GameObject game = Panel("Panel-Game Screen");
+        Animator animator = game.GetComponent<Animator>();
+        animator.AddState("OfflinePrompt", "TriggerGameScreenPrompt", null, 1.5f);
+        Add<ChangeUIAnimationOnOrientationChange>(game);
+        StatUI stats = Add<StatUI>(game);
+        stats.score = Text(game.transform, "Score");
+        stats.moves = Text(game.transform, "Moves");
+        stats.time = Text(game.transform, "Time");
+
+        UndoController undo = Add<UndoController>(game);
+        undo.UndoButtons = new[] { Button(game.transform, "Undo") };
+        undo.UndoCountText = new[] { Text(Ui("Undo Badge", undo.UndoButtons[0].transform).transform, "Undos") };
+        undo.animation = animator;
+
+        HintController hint = Add<HintController>(game);
+        hint.hintButtonRoot = Ui("Hint Buttons", game.transform);
+        hint.HintButtons = new[] { Button(hint.hintButtonRoot.transform, "Hint") };
+        hint.hintCountText = new[] { Text(Ui("Hint Badge", hint.HintButtons[0].transform).transform, "Hints") };
+        hint.animation = animator;
+
+        AutoCompleteController auto = Add<AutoCompleteController>(game);
+        auto.AutoCompleteButton = Button(game.transform, "Autocomplete");
+        auto.animator = animator;
+
+        FlyingScore flying = Add<FlyingScore>(game);
+        flying.text = Text(game.transform, "Flying Score");
+        flying.ScorePoint = stats.score.transform;
+        flying.animator = animator;
+
+        GameObject menu = Ui("Menu", game.transform, typeof(Button), typeof(ChangeGameStateOnClick), typeof(PlaySoundOnClick));
+        menu.GetComponent<ChangeGameStateOnClick>().newState = UIState.HOME_OVERLAY;
+        menu.GetComponent<PlaySoundOnClick>().audioClip = Clip("ButtonTap");
+    }
+
+    static void SettingPanels()
+    {
+        GameObject settings = Panel("Panel-Settings");
+        settings.GetComponent<Animator>().states.Clear();
+        settings.GetComponent<Animator>().AddState("Exit", "GameExit", null, StateLength, new OnExitChangeToPreviousUIState(), new DestroyObjectOnExitAnimation());
+        GameSettingsPanel panel = Add<GameSettingsPanel>(settings);
+        panel.handSettingToggle = Toggle(settings.transform, "Right Hand", out panel.RightHandOnUI, out panel.RightHandOffUI);
+        panel.SoundSettingToggle = Toggle(settings.transform, "Sound", out panel.SoundSettingOnUI, out panel.SoundSettingOffUI);
+        panel.NotificationSettingToggle = Toggle(settings.transform, "Notifications", out panel.NotificationOnUI, out panel.NotificationOffUI);
+        ButtonManager buttons = Add<ButtonManager>(settings);
+        Button(settings.transform, "Restore", buttons.OnRestoreIAPButtonPress);
+        Button(settings.transform, "Terms", buttons.OpenTermServiceLink);
+        GameObject close = Ui("Close", settings.transform, typeof(Button), typeof(ChangeGameStateOnClick));
+        close.GetComponent<ChangeGameStateOnClick>().ChangeSettingUI = true;
+        close.GetComponent<ChangeGameStateOnClick>().newState = UIState.NONE;
+
+        GameObject restore = Panel("RestorePurchaseConfirmationUI");
+        RestorePurchaseConfirmationUI confirmation = Add<RestorePurchaseConfirmationUI>(restore);
+        confirmation.confirmationUI = Ui("Restore Result", restore.transform);
+        confirmation.message = Text(confirmation.confirmationUI.transform, "Message");
+        confirmation.okButton = Button(confirmation.confirmationUI.transform, "OK");
+    }
+
+    static Toggle Toggle(Transform parent, string name, out GameObject onUI, out GameObject offUI)
+    {
+        Toggle toggle = Ui(name, parent, typeof(Toggle)).GetComponent<Toggle>();
+        onUI = Ui(name + " On", toggle.transform);
+        offUI = Ui(name + " Off", toggle.transform);
+        return toggle;
+    }
+
+    static void TutorialPanels()
+    {
+        Panel("Panel-Game Screen Tutorial");
+        GameObject win = Panel("Panel-Game Win Tutorial");
+        Text(win.transform, "Message", "You finished the tutorial!");
+        Back(win.transform, UIState.GAME).name = "Play";
+        foreach (string name in new[] { "Tutorial-Match-2-Cards", "Tutorial-Select-King", "Tutorial-Draw-Card", "Tutorial-Finish-Game" })
+            Panel(name);
+    }
+
+    static void Prompts()
+    {
+        foreach (string name in new[] { "UpdateNoXPrompt", "UpdatePrompt", "MotDPrompt", "OneButtonPrompt" })
+        {
+            GameObject prompt = Ui(name, null, typeof(UIPromptBehaviour), typeof(Animator));
+            UIPromptBehaviour behaviour = prompt.GetComponent<UIPromptBehaviour>();
+            behaviour.animator = prompt.GetComponent<Animator>();
+            behaviour.animator.AddState("Exit", "TriggerPromptAnimation", null, StateLength, new OnExitPromptAnimation());
+            behaviour.textUI = Text(prompt.transform, "Message");
+            int count = name == "OneButtonPrompt" || name == "UpdateNoXPrompt" ? 1 : 2;
+            behaviour.buttons = new Button[count];
+            for (int i = 0; i < count; i++)
+            {
+                behaviour.buttons[i] = Button(prompt.transform, count == 1 ? "OK" : i == 0 ? "OK" : "Open");
+                if (name == "MotDPrompt" && i == 1) Ui("Image", behaviour.buttons[i].transform, typeof(Image));
+            }
+            if (name != "UpdateNoXPrompt") behaviour.closeButton = Button(prompt.transform, "Close");
+            Engine.RegisterResource("PromptPrefabs/" + name, prompt);
+        }
+    }
+}

@@ -1,0 +1,148 @@
+// Prints what the screen shows: the UI state and mode, the visible panels with their buttons
+// and texts, and the table by slot with card codes (covered cards marked *), the stock, the
+// drawn pile, the discard pile and the hint arrows.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using CardGameFramework;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class Printer
+{
+    public static CardGamelogic ActiveLogic() { return UnityEngine.Object.FindObjectOfType<CardGamelogic>(); }
+
+    public static IEnumerable<CardBehaviour> AllCards(CardGamelogic logic)
+    {
+        return logic.CardsOnTable.Concat(logic.CardsOnDeck).Concat(logic.DrawnCards).Concat(logic.CardsOnPile).Where(c => c != null);
+    }
+
+    public static string Code(CardBehaviour card)
+    {
+        Card c = card.GetCard();
+        if (c == null) return "??";
+        int v = c.GetCardIntValue();
+        string value = v == 1 ? "A" : v == 11 ? "J" : v == 12 ? "Q" : v == 13 ? "K" : v.ToString();
+        return value + "SHDC"[(int)c.GetCardSuit()];
+    }
+
+    public static CardBehaviour FindCard(CardGamelogic logic, string code)
+    {
+        return logic.CardsOnTable.Concat(logic.DrawnCards.AsEnumerable().Reverse())
+            .FirstOrDefault(c => c != null && string.Equals(Code(c), code, StringComparison.OrdinalIgnoreCase));
+    }
+
+    static IEnumerable<Transform> Canvases()
+    {
+        return Engine.SceneObjects.Where(g => g.activeInHierarchy && (g.GetComponent<UIManager>() != null || g.GetComponent<UIPromptController>() != null)).Select(g => g.transform);
+    }
+
+    public static IEnumerable<GameObject> Clickables()
+    {
+        return Canvases().SelectMany(c => c.gameObject.GetComponentsInChildren<Transform>()).Select(t => t.gameObject)
+            .Where(g => g.activeInHierarchy && g.GetComponents<IPointerClickHandler>().Length > 0);
+    }
+
+    public static string Print()
+    {
+        StringBuilder sb = new StringBuilder();
+        if (UIManager.Instance == null)
+        {
+            sb.AppendLine("scene " + Engine.ActiveScene + ": splash");
+            return sb.ToString().TrimEnd();
+        }
+        sb.AppendLine("state: " + UIManager.Instance.currentState + "  mode: " + GameModeManager.currentGameMode);
+        foreach (Transform canvas in Canvases())
+        {
+            UIManager manager = canvas.GetComponent<UIManager>();
+            if (manager != null && manager != UIManager.Instance && manager.currentState != UIState.NONE)
+                sb.AppendLine(manager.GetType().Name + ": " + manager.currentState);
+            foreach (Transform panel in canvas.children())
+                if (panel.gameObject.activeInHierarchy) PrintPanel(sb, panel);
+        }
+        CardGamelogic logic = ActiveLogic();
+        if (logic != null) PrintTable(sb, logic);
+        if (ParticleSystem.Played.Count > 0)
+            sb.AppendLine("particles: " + string.Join(", ", ParticleSystem.Played.GroupBy(n => n.Replace("(Clone)", "")).Select(g => g.Key + (g.Count() > 1 ? " x" + g.Count() : ""))));
+        ParticleSystem.Played.Clear();
+        return sb.ToString().TrimEnd();
+    }
+
+    static IEnumerable<Transform> children(this Transform t) { return t.Cast<Transform>(); }
+
+    static void PrintPanel(StringBuilder sb, Transform panel)
+    {
+        Animator animator = panel.GetComponent<Animator>();
+        string state = animator != null && animator.CurrentStateName != null ? " (" + animator.CurrentStateName + ")" : "";
+        CanvasGroup group = panel.GetComponent<CanvasGroup>();
+        if (group != null && !group.blocksRaycasts) return;
+        sb.AppendLine("[" + panel.name + "]" + state);
+        List<string> buttons = new List<string>(), texts = new List<string>();
+        Collect(panel, buttons, texts);
+        if (buttons.Count > 0) sb.AppendLine("  buttons: " + string.Join(", ", buttons));
+        foreach (string t in texts) sb.AppendLine("  " + t);
+    }
+
+    static void Collect(Transform t, List<string> buttons, List<string> texts)
+    {
+        foreach (Transform child in t.children())
+        {
+            if (!child.gameObject.activeSelf) continue;
+            CanvasGroup group = child.GetComponent<CanvasGroup>();
+            if (group != null && !group.blocksRaycasts) continue;
+            Toggle toggle = child.GetComponent<Toggle>();
+            Selectable selectable = child.GetComponent<Selectable>();
+            if (toggle != null) buttons.Add(child.name + (toggle.isOn ? " [on]" : " [off]"));
+            else if (selectable != null || child.GetComponents<IPointerClickHandler>().Length > 0)
+                buttons.Add(child.name + (selectable != null && !selectable.interactable ? " (disabled)" : ""));
+            TextMeshProUGUI tmp = child.GetComponent<TextMeshProUGUI>();
+            Text text = child.GetComponent<Text>();
+            string value = tmp != null ? tmp.text : text != null ? text.text : null;
+            if (!string.IsNullOrEmpty(value)) texts.Add(child.name + ": " + value);
+            Image image = child.GetComponent<Image>();
+            if (image != null && image.sprite != null) texts.Add(child.name + ": image " + image.sprite.name);
+            Collect(child, buttons, texts);
+        }
+    }
+
+    static void PrintTable(StringBuilder sb, CardGamelogic logic)
+    {
+        sb.AppendLine("table:");
+        List<CardBehaviour> table = logic.CardsOnTable.Where(c => c != null).OrderBy(c => c.CardSlot).ToList();
+        for (int row = 0, first = 0; row < 7; first += ++row)
+        {
+            int last = first + row;
+            List<CardBehaviour> cards = table.Where(c => c.CardSlot >= first && c.CardSlot <= last).ToList();
+            sb.AppendLine(string.Format("  row {0}: {1}", row + 1, string.Join(" ", cards.Select(c => Slot(c)))));
+        }
+        List<CardBehaviour> below = table.Where(c => c.CardSlot >= 28).ToList();
+        for (int column = 0; column < 8 && below.Count > 0; column++)
+        {
+            List<CardBehaviour> cards = below.Where(c => (c.CardSlot - 28) / 3 == column).ToList();
+            sb.AppendLine(string.Format("  column {0}: {1}", column + 1, string.Join(" ", cards.Select(c => Slot(c)))));
+        }
+        CardBehaviour top = logic.DrawnCards.LastOrDefault();
+        sb.AppendLine(string.Format("stock: {0}  drawn: {1} ({2})  pile: {3}", logic.CardsOnDeck.Count,
+            top == null ? "-" : Code(top), logic.DrawnCards.Count, logic.CardsOnPile.Count));
+        List<string> arrows = logic.TutorialArrows == null ? new List<string>() : logic.TutorialArrows.Where(a => a != null && a.activeInHierarchy).Select(a => PointedAt(logic, a.transform.position)).ToList();
+        if (arrows.Count > 0) sb.AppendLine("arrows: " + string.Join(", ", arrows));
+    }
+
+    static string Slot(CardBehaviour c)
+    {
+        return c.CardSlot + ":" + Code(c) + (c.numberOfBlockerCards > 0 ? "*" : "");
+    }
+
+    /// <summary>The card or holder nearest to an arrow, which sits just below what it points at.</summary>
+    static string PointedAt(CardGamelogic logic, Vector3 arrow)
+    {
+        List<KeyValuePair<string, Vector3>> places = logic.CardsOnTable.Where(c => c != null)
+            .Select(c => new KeyValuePair<string, Vector3>(Code(c), c.transform.position)).ToList();
+        places.Add(new KeyValuePair<string, Vector3>("deck", logic.cardGameLayout.DeckHolder.position));
+        if (logic.DrawnCards.Count > 0) places.Add(new KeyValuePair<string, Vector3>("drawn " + Code(logic.DrawnCards.Last()), logic.cardGameLayout.DrawnCardHolder.position));
+        return places.OrderBy(p => Vector3.Distance(new Vector3(p.Value.x, p.Value.y, 0), new Vector3(arrow.x, arrow.y, 0))).First().Key;
+    }
+}
