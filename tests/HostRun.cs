@@ -1,0 +1,57 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+
+/// <summary>Runs the host in a child process with a command script, as a player would type it,
+/// and splits its output into the screen printed after each command.</summary>
+public class HostRun
+{
+    public readonly string Output;
+    public readonly string[] Screens;
+
+    public HostRun(string script, string dataPath = null, int seed = 1, string extraArgs = "")
+    {
+        dataPath = dataPath ?? NewDataPath();
+        string hostDll = Path.Combine(AppContext.BaseDirectory, "Host.dll");
+        ProcessStartInfo start = new ProcessStartInfo("dotnet", string.Format("\"{0}\" --data \"{1}\" --seed {2} {3}", hostDll, dataPath, seed, extraArgs))
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            UseShellExecute = false
+        };
+        using (Process p = Process.Start(start))
+        {
+            p.ErrorDataReceived += (s, e) => { };
+            p.BeginErrorReadLine();
+            p.StandardInput.Write(script.Replace("\r", "") + "\nquit\n");
+            p.StandardInput.Close();
+            Output = p.StandardOutput.ReadToEnd();
+            if (!p.WaitForExit(120000)) p.Kill();
+        }
+        Screens = Regex.Split(Output, @"^> .*$", RegexOptions.Multiline);
+    }
+
+    public static string NewDataPath()
+    {
+        string path = Path.Combine(Path.GetTempPath(), "pyramid-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(path);
+        return path;
+    }
+
+    /// <summary>The screen printed after the last command.</summary>
+    public string Last { get { return Screens.Last(); } }
+
+    public static string State(string screen) { return Regex.Match(screen, @"^state: (\S+)", RegexOptions.Multiline).Groups[1].Value; }
+
+    /// <summary>The cards of a table row ("row 7") or column ("column 1") as printed: slot:code, * when covered.</summary>
+    public static string[] Row(string screen, string row)
+    {
+        Match m = Regex.Match(screen, "^  " + row + ": ?(.*)$", RegexOptions.Multiline);
+        return m.Success ? m.Groups[1].Value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries) : new string[0];
+    }
+
+    public static int Count(string screen, string name) { return int.Parse(Regex.Match(screen, name + @": (\d+)").Groups[1].Value); }
+}
