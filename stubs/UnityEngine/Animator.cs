@@ -48,7 +48,7 @@ namespace UnityEngine
         [NonSerialized] List<KeyValuePair<int, float>> pending = new List<KeyValuePair<int, float>>();
         [NonSerialized] AnimatorState current;
         [NonSerialized] string lastState;
-        [NonSerialized] bool started;
+        [NonSerialized] bool enteredDefault;
         [NonSerialized] float elapsed;
         [NonSerialized] int enteredFrame;
         [NonSerialized] List<AnimatorState> exiting = new List<AnimatorState>();
@@ -111,7 +111,7 @@ namespace UnityEngine
 
         static AnimatorStateInfo Info(AnimatorState s) { return new AnimatorStateInfo { name = s.name, length = s.length }; }
 
-        internal static bool AnyRunning { get { return all.Any(a => a.isLive && a.isActiveAndEnabled && (a.current != null || a.exiting.Count > 0 || a.pending.Count > 0 || !a.started && a.states.Any(s => s.entry))); } }
+        internal static bool AnyRunning { get { return all.Any(a => a.isLive && a.isActiveAndEnabled && (a.current != null || a.exiting.Count > 0 || a.pending.Count > 0 || !a.enteredDefault && a.states.Any(s => s.entry))); } }
         bool isLive { get { return !destroyed && gameObject != null && !gameObject.destroyed && !gameObject.isPrefab; } }
 
         internal static void UpdateAll()
@@ -123,9 +123,9 @@ namespace UnityEngine
 
         void Tick()
         {
-            if (!started)
+            if (!enteredDefault)
             {
-                started = true;
+                enteredDefault = true;
                 AnimatorState entry = states.FirstOrDefault(s => s.entry);
                 if (entry != null) Enter(entry);
             }
