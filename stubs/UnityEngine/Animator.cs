@@ -2,7 +2,7 @@
 // clips: the host gives an animator the states its controller asset had (the parameter that
 // starts each one, its length and the game's StateMachineBehaviours on it). Setting that
 // parameter enters the state (OnStateEnter at once); OnStateExit runs in a later frame, when the
-// state's time is over.
+// state's time is over. A state of endless length (a loop) lasts until another is entered.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -111,7 +111,7 @@ namespace UnityEngine
 
         static AnimatorStateInfo Info(AnimatorState s) { return new AnimatorStateInfo { name = s.name, length = s.length }; }
 
-        internal static bool AnyRunning { get { return all.Any(a => a.isLive && a.isActiveAndEnabled && (a.current != null || a.exiting.Count > 0 || a.pending.Count > 0 || !a.enteredDefault && a.states.Any(s => s.entry))); } }
+        internal static bool AnyRunning { get { return all.Any(a => a.isLive && a.isActiveAndEnabled && (a.current != null && !float.IsInfinity(a.current.length) || a.exiting.Count > 0 || a.pending.Count > 0 || !a.enteredDefault && a.states.Any(s => s.entry))); } }
         bool isLive { get { return !destroyed && gameObject != null && !gameObject.destroyed && !gameObject.isPrefab; } }
 
         internal static void UpdateAll()
