@@ -277,14 +277,39 @@ public static class Prefabs
         return toggle;
     }
 
+    /// <summary>The tutorial's game screen (its hint buttons, shown by the tutorial in free play),
+    /// its win panel and the overlays of the steps. A step's Close plays the overlay's exit,
+    /// which ends in OnExitChangeTutorialState to NONE: the hint goes, the arrows and the step's
+    /// cards stay. The draw step has no Close: only its own state lets a draw move the tutorial
+    /// on. The finish overlay's OK goes to END_TUTORIAL.</summary>
     static void TutorialPanels()
     {
-        Panel("Panel-Game Screen Tutorial");
+        GameObject game = Panel("Panel-Game Screen Tutorial");
+        game.GetComponent<Animator>().AddState("OfflinePrompt", "TriggerGameScreenPrompt", null, 1.5f);
+        HintController hint = Add<HintController>(game);
+        hint.hintButtonRoot = Ui("Hint Buttons", game.transform);
+        hint.HintButtons = new[] { Button(hint.hintButtonRoot.transform, "Hint") };
+        hint.hintCountText = new[] { Text(Ui("Hint Badge", hint.HintButtons[0].transform).transform, "Hints") };
+        hint.animation = game.GetComponent<Animator>();
         GameObject win = Panel("Panel-Game Win Tutorial");
         Text(win.transform, "Message", "You finished the tutorial!");
         Back(win.transform, UIState.GAME).name = "Play";
-        foreach (string name in new[] { "Tutorial-Match-2-Cards", "Tutorial-Select-King", "Tutorial-Draw-Card", "Tutorial-Finish-Game" })
-            Panel(name);
+        Overlay("Tutorial-Match-2-Cards", "Tap two cards that add up to 13.", true);
+        Overlay("Tutorial-Select-King", "A king is 13 on its own: tap it.", true);
+        Overlay("Tutorial-Draw-Card", "No match left: tap the stock to draw a card.", false);
+        GameObject finish = Overlay("Tutorial-Finish-Game", "Well done! Now clear the pyramid on your own.", false);
+        Ui("OK", finish.transform, typeof(Button), typeof(OnClickChangeTutorialState)).GetComponent<OnClickChangeTutorialState>().newState = UIState.END_TUTORIAL;
+    }
+
+    static GameObject Overlay(string name, string message, bool close)
+    {
+        GameObject overlay = Panel(name);
+        Text(overlay.transform, "Message", message);
+        if (!close) return overlay;
+        Add<UIPanel>(overlay);
+        Ui("Close", overlay.transform, typeof(Button), typeof(OnClickTriggerExitAnimation)).GetComponent<OnClickTriggerExitAnimation>().myPanel = overlay.GetComponent<UIPanel>();
+        overlay.GetComponent<Animator>().AddState("Close", "TriggerExitAnimation", null, StateLength, new OnExitChangeTutorialState { state = UIState.NONE });
+        return overlay;
     }
 
     static void Prompts()
