@@ -1,6 +1,6 @@
-// Prints what the screen shows: the UI state and mode, the visible panels with their buttons
-// and texts, and the table by slot with card codes (covered cards marked *), the stock, the
-// drawn pile, the discard pile and the hint arrows.
+// Prints what the screen shows: the UI state and mode, the visible panels (and the developer
+// tools) with their buttons and texts, and the table by slot with card codes (covered cards
+// marked *), the stock, the drawn pile, the discard pile and the hint arrows.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,7 +37,7 @@ public static class Printer
 
     static IEnumerable<Transform> Canvases()
     {
-        return Engine.SceneObjects.Where(g => g.activeInHierarchy && (g.GetComponent<UIManager>() != null || g.GetComponent<UIPromptController>() != null)).Select(g => g.transform);
+        return Engine.SceneObjects.Where(g => g.activeInHierarchy && (g.GetComponent<UIManager>() != null || g.GetComponent<UIPromptController>() != null || g.GetComponent<DebugUIAnimation>() != null)).Select(g => g.transform);
     }
 
     public static IEnumerable<GameObject> Clickables()
@@ -104,6 +104,8 @@ public static class Printer
             if (!string.IsNullOrEmpty(value)) texts.Add(child.name + ": " + value);
             Image image = child.GetComponent<Image>();
             if (image != null && image.sprite != null) texts.Add(child.name + ": image " + image.sprite.name);
+            MeshRenderer mesh = child.GetComponent<MeshRenderer>();
+            if (mesh != null && mesh.material != null) texts.Add(child.name + ": material " + mesh.material.name);
             Collect(child, buttons, texts);
         }
     }

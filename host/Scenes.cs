@@ -48,6 +48,7 @@ public static class Scenes
         manager.StrategyGameplayController = PyramidController("Strategy", typeof(StrategyPyramidLayout), typeof(StrategyPyramidLogic));
         manager.TutorialGameplayController = PyramidController("Tutorial", typeof(ClassicPyramidLayout), typeof(PyramidTutorialLogic));
         Canvases();
+        if (!klondike) DeveloperTools();
     }
 
     static void Managers(bool klondike)
@@ -139,6 +140,29 @@ public static class Scenes
         GameObject controller = Holders("Klondike", typeof(ClassicSolitaireLayout), typeof(ClassicSolitaireLogic), out layout, out logic);
         ((ClassicSolitaireLayout)layout).TopPile = Enumerable.Range(1, 4).Select(i => Obj("Foundation" + i, controller.transform).transform).ToArray();
         return controller;
+    }
+
+    /// <summary>The developer's test objects as they sit in scene 1: a key that changes the UI
+    /// state, an ad window opened from TestAdHolder's context menu, the TestScript object with
+    /// its card and shadow, and an image cycler.</summary>
+    static void DeveloperTools()
+    {
+        GameObject tools = Obj("Developer Tools", null, typeof(DebugUIAnimation));
+        tools.GetComponent<DebugUIAnimation>().keyChangeUIState = KeyCode.H;
+        tools.GetComponent<DebugUIAnimation>().stateToChange = UIState.HOME;
+        Animator ads = Ui("TestAdHolder", tools.transform, typeof(Animator), typeof(AdManager), typeof(TestAdHolder)).GetComponent<Animator>();
+        foreach (string window in new[] { "Video", "Interstitial" }) ads.AddState(window, window, 1, float.PositiveInfinity);
+        TestScript script = Obj("TestScript", tools.transform, typeof(TestScript)).GetComponent<TestScript>();
+        script.curve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.3f, 1), new Keyframe(0.6f, 0));
+        script.opaque = Material("Opaque");
+        script.fade = Material("Fade");
+        Add<MeshRenderer>(Obj("Card", script.transform)).material = Material("Blank");
+        Add<MeshRenderer>(Obj("Shadow", script.transform)).material = Material("Blank");
+        CycleThroughImage cycler = Ui("Image Cycler", tools.transform, typeof(CycleThroughImage)).GetComponent<CycleThroughImage>();
+        string[] felts = { "Felt Green", "Felt Blue", "Felt Red" };
+        cycler.backgroundImage = Enumerable.Range(1, 3).Select(i => Button(cycler.transform, "Image " + i)).ToArray();
+        for (int i = 0; i < felts.Length; i++) Add<Image>(cycler.backgroundImage[i].gameObject).sprite = Sprite(felts[i]);
+        cycler.name = Ui("Name", cycler.transform, typeof(Text)).GetComponent<Text>();
     }
 
     static void Canvases()
