@@ -10,6 +10,8 @@ public class HostRun
 {
     public readonly string Output;
     public readonly string[] Screens;
+    /// <summary>What the game logged (standard error).</summary>
+    public readonly string Log;
 
     public HostRun(string script, string dataPath = null, int seed = 1, string extraArgs = "")
     {
@@ -22,15 +24,18 @@ public class HostRun
             RedirectStandardError = true,
             UseShellExecute = false
         };
+        System.Text.StringBuilder log = new System.Text.StringBuilder();
         using (Process p = Process.Start(start))
         {
-            p.ErrorDataReceived += (s, e) => { };
+            p.ErrorDataReceived += (s, e) => { lock (log) log.AppendLine(e.Data); };
             p.BeginErrorReadLine();
             p.StandardInput.Write(script.Replace("\r", "") + "\nquit\n");
             p.StandardInput.Close();
             Output = p.StandardOutput.ReadToEnd();
             if (!p.WaitForExit(120000)) p.Kill();
+            p.WaitForExit();
         }
+        lock (log) Log = log.ToString();
         Screens = Regex.Split(Output, @"^> .*$", RegexOptions.Multiline);
     }
 

@@ -7,9 +7,20 @@ public class LaunchTests
     public void FirstLaunchAsksForTheTutorialThenNoGoesHome()
     {
         HostRun run = new HostRun("click No");
+        Assert.Contains("video: ended", run.Screens[0]);
         Assert.Equal("TUTORIAL_PROMPT", HostRun.State(run.Screens[0]));
         Assert.Equal("HOME", HostRun.State(run.Last));
         Assert.Contains("[Panel-Home Screen]", run.Last);
+    }
+
+    [Fact]
+    public void LaunchWithASavedGameGoesBackToIt()
+    {
+        string data = HostRun.NewDataPath();
+        new HostRun("click No\nclick Classic\npause", data);
+        string screen = new HostRun("", data).Last;
+        Assert.Equal("GAME", HostRun.State(screen));
+        Assert.Contains("mode: Classic", screen);
     }
 
     [Fact]
