@@ -62,9 +62,9 @@ namespace CardGameFramework
 
         private void UIManager_OnChangeUIStateEvent(UIState newState)
         {
-            // LOADING is ignored so the transition into a game neither clears the cached flag nor
-            // deletes the file.
-            if (newState == UIState.LOADING)
+            // LOADING and the ad screen before a game are ignored so the transition into a game
+            // neither clears the cached flag nor deletes the file.
+            if (newState == UIState.LOADING || newState == UIState.SHOW_AD_BEFORE_GAME_SCREEN)
                 return;
 
             // Any state other than GAME, including GAME_WIN and GAME_LOSE, marks the saved game as

@@ -25,9 +25,12 @@ namespace UnityEngine
         public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
     }
 
+    // Json.NET writes only x, y and z, as its Unity builds do (the computed properties, like
+    // normalized, would loop).
+    [System.Runtime.Serialization.DataContract]
     public struct Vector3
     {
-        public float x, y, z;
+        [System.Runtime.Serialization.DataMember] public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
         public Vector3(float x, float y) { this.x = x; this.y = y; z = 0; }
         public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
