@@ -47,13 +47,13 @@ namespace CardGameFramework
             // subscribe it again.
             TiltDeviceController.OnTiltLeftRight += OnTiltLeftRight;
             TiltDeviceController.OnNonTilt += ResetPosition;
+            CardGamelogic.FinishDealCardsEvent += CalculateOffsetBaseOnScreenPort;
         }
 
         private void OnDisable()
         {
             TiltDeviceController.OnTiltLeftRight -= OnTiltLeftRight;
             TiltDeviceController.OnNonTilt -= ResetPosition;
-            // Removing a handler that was never added is harmless for C# events.
             CardGamelogic.FinishDealCardsEvent -= CalculateOffsetBaseOnScreenPort;
         }
 
