@@ -70,8 +70,9 @@ public class GameHost
                 wait = 1;
                 break;
             case "pause":
+                // A paused app runs no frames until it resumes.
                 Engine.Broadcast("OnApplicationPause", true);
-                break;
+                return Printer.Print();
             case "resume":
                 Engine.Broadcast("OnApplicationPause", false);
                 break;
@@ -88,6 +89,8 @@ public class GameHost
                 break;
             case "show":
                 return Printer.Print();
+            case "where":
+                return Printer.Where(arg) ?? "nothing named " + arg;
             default:
                 return "unknown command: " + words[0];
         }
@@ -181,7 +184,8 @@ public class GameHost
 
     static bool Click(string name)
     {
-        GameObject target = Printer.Clickables().FirstOrDefault(g => string.Equals(g.name, name, StringComparison.OrdinalIgnoreCase));
+        // The topmost of that name: later canvases and panels draw over earlier ones.
+        GameObject target = Printer.Clickables().LastOrDefault(g => string.Equals(g.name, name, StringComparison.OrdinalIgnoreCase));
         if (target == null) return false;
         ExecuteEvents.Click(target);
         return true;

@@ -64,6 +64,7 @@ public static class Prefabs
     static GameObject Panel(string name, string path = null)
     {
         GameObject panel = Ui(name, null, typeof(UIElementBehaviour), typeof(Animator));
+        panel.GetComponent<Animator>().updateMode = AnimatorUpdateMode.UnscaledTime;
         panel.GetComponent<Animator>().AddState("Exit", "GameExit", null, StateLength, new DestroyObjectOnExitAnimation());
         Engine.RegisterResource(path ?? name, panel);
         return panel;
@@ -215,6 +216,8 @@ public static class Prefabs
         GameObject game = Panel("Panel-Game Screen");
         Animator animator = game.GetComponent<Animator>();
         animator.AddState("OfflinePrompt", "TriggerGameScreenPrompt", null, 1.5f);
+        foreach (string layout in new[] { "Portrait", "Landscape", "PhoneLandscapeStrategy", "TabletLandscape" })
+            animator.AddState(layout + "Layout", "Trigger" + layout + "Layout", null, StateLength);
         Add<ChangeUIAnimationOnOrientationChange>(game);
         StatUI stats = Add<StatUI>(game);
         stats.score = Text(game.transform, "Score");
@@ -251,6 +254,7 @@ public static class Prefabs
         GameObject settings = Panel("Panel-Settings");
         settings.GetComponent<Animator>().states.Clear();
         settings.GetComponent<Animator>().AddState("Exit", "GameExit", null, StateLength, new OnExitChangeToPreviousUIState(), new DestroyObjectOnExitAnimation());
+        Add<ScaleUIOnOrientationChange>(settings).ScaleOnLandScape = 0.75f;
         GameSettingsPanel panel = Add<GameSettingsPanel>(settings);
         panel.handSettingToggle = Toggle(settings.transform, "Right Hand", out panel.RightHandOnUI, out panel.RightHandOffUI);
         panel.SoundSettingToggle = Toggle(settings.transform, "Sound", out panel.SoundSettingOnUI, out panel.SoundSettingOffUI);
@@ -272,6 +276,7 @@ public static class Prefabs
     static Toggle Toggle(Transform parent, string name, out GameObject onUI, out GameObject offUI)
     {
         Toggle toggle = Ui(name, parent, typeof(Toggle)).GetComponent<Toggle>();
+        toggle.isOn = true;
         onUI = Ui(name + " On", toggle.transform);
         offUI = Ui(name + " Off", toggle.transform);
         return toggle;

@@ -71,6 +71,35 @@ public static class Printer
         return sb.ToString().TrimEnd();
     }
 
+    /// <summary>Where a card (with the sideways offsets of its face parts), the deck, drawn or
+    /// pile holder or the hint arrows are on the screen, in pixels; or a UI object's scale and
+    /// last animator state.</summary>
+    public static string Where(string name)
+    {
+        CardGamelogic logic = ActiveLogic();
+        if (logic != null && name != null)
+        {
+            CardGameLayout layout = logic.cardGameLayout;
+            Transform holder = name == "deck" ? layout.DeckHolder : name == "drawn" ? layout.DrawnCardHolder : name == "pile" ? layout.GetTopPileTransform(0) : null;
+            if (holder != null) return name + ": " + Pixel(holder.position);
+            if (name == "arrows") return "arrows: " + string.Join(" ", logic.TutorialArrows.Where(a => a.activeInHierarchy).Select(a => Pixel(a.transform.position)));
+            CardBehaviour card = AllCards(logic).FirstOrDefault(c => string.Equals(Code(c), name, StringComparison.OrdinalIgnoreCase));
+            if (card != null)
+                return Code(card) + ": " + Pixel(card.transform.position) + " parts " + string.Join(" ", card.GetComponentsInChildren<CardParallax>()
+                    .Select(p => p.name + " " + p.transform.localPosition.x.ToString("0.0000", System.Globalization.CultureInfo.InvariantCulture)));
+        }
+        GameObject ui = Canvases().SelectMany(c => c.gameObject.GetComponentsInChildren<Transform>()).Select(t => t.gameObject).FirstOrDefault(g => g.activeInHierarchy && g.name == name);
+        if (ui == null) return null;
+        Animator animator = ui.GetComponent<Animator>();
+        return name + ": scale " + ui.transform.localScale.x.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + (animator != null && animator.LastStateName != null ? " last " + animator.LastStateName : "");
+    }
+
+    static string Pixel(Vector3 world)
+    {
+        Vector3 s = Camera.main.WorldToScreenPoint(world);
+        return Math.Round(s.x) + "," + Math.Round(s.y);
+    }
+
     static IEnumerable<Transform> children(this Transform t) { return t.Cast<Transform>(); }
 
     static void PrintPanel(StringBuilder sb, Transform panel)

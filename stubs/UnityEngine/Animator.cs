@@ -2,7 +2,7 @@
 // clips: the host gives an animator the states its controller asset had (the parameter that
 // starts each one, its length and the game's StateMachineBehaviours on it). Setting that
 // parameter enters the state (OnStateEnter at once); OnStateExit runs in a later frame, when the
-// state's time is over.
+// state's time is over, in scaled time unless its update mode is UnscaledTime.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,12 +37,15 @@ namespace UnityEngine
         public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
     }
 
+    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+
     public class Animator : Behaviour
     {
         static Dictionary<int, string> names = new Dictionary<int, string>();
         static List<Animator> all = new List<Animator>();
 
         public bool applyRootMotion;
+        public AnimatorUpdateMode updateMode;
         public List<AnimatorState> states = new List<AnimatorState>();
         [NonSerialized] Dictionary<int, float> parameters = new Dictionary<int, float>();
         [NonSerialized] List<KeyValuePair<int, float>> pending = new List<KeyValuePair<int, float>>();
@@ -73,6 +76,7 @@ namespace UnityEngine
         }
 
         public string CurrentStateName { get { return current != null ? current.name : null; } }
+        public string LastStateName { get { return lastState; } }
 
         public void SetTrigger(int id) { Set(id, float.NaN); }
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
@@ -132,7 +136,7 @@ namespace UnityEngine
             foreach (KeyValuePair<int, float> p in pending.ToList()) { pending.Remove(p); Evaluate(p.Key, p.Value); }
             foreach (AnimatorState s in exiting.ToList()) { exiting.Remove(s); Exit(s); }
             if (current == null || enteredFrame == Time.frameCount) return;
-            elapsed += Time.deltaTime;
+            elapsed += updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime;
             if (elapsed < current.length) return;
             AnimatorState done = current;
             current = null;
