@@ -144,6 +144,14 @@ public class GameHost
             DrawCardTrigger trigger = logic.cardGameLayout.DeckHolder.GetComponentInChildren<DrawCardTrigger>();
             return trigger != null ? trigger.transform.position : logic.cardGameLayout.DeckHolder.position;
         }
+        ClassicSolitaireLogic klondike = logic as ClassicSolitaireLogic;
+        int n;
+        if (klondike != null && name.Length == 2 && int.TryParse(name.Substring(1), out n))
+        {
+            // Klondike places: foundations f1..f4 and the tops of columns c1..c7.
+            if (char.ToLower(name[0]) == 'f' && n >= 1 && n <= 4) return klondike.Foundations[n - 1].FoundationTransform.position;
+            if (char.ToLower(name[0]) == 'c' && n >= 1 && n <= 7) return logic.cardGameLayout.CardSlots[n - 1];
+        }
         CardBehaviour card = Printer.FindCard(logic, name);
         return card == null ? (Vector3?)null : card.transform.position;
     }

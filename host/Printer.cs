@@ -110,6 +110,7 @@ public static class Printer
 
     static void PrintTable(StringBuilder sb, CardGamelogic logic)
     {
+        if (logic is ClassicSolitaireLogic) { PrintKlondike(sb, (ClassicSolitaireLogic)logic); return; }
         sb.AppendLine("table:");
         List<CardBehaviour> table = logic.CardsOnTable.Where(c => c != null).OrderBy(c => c.CardSlot).ToList();
         for (int row = 0, first = 0; row < 7; first += ++row)
@@ -131,6 +132,21 @@ public static class Printer
         if (arrows.Count > 0) sb.AppendLine("arrows: " + string.Join(", ", arrows));
     }
 
+    /// <summary>The Klondike table: seven columns top to bottom (face-down cards marked *), the
+    /// top card of each foundation, the stock and the top drawn card.</summary>
+    static void PrintKlondike(StringBuilder sb, ClassicSolitaireLogic logic)
+    {
+        sb.AppendLine("table:");
+        List<CardBehaviour> table = logic.CardsOnTable.Where(c => c != null).OrderBy(c => c.CardSlot).ToList();
+        for (int column = 0; column < 7; column++)
+            sb.AppendLine(string.Format("  column {0}: {1}", column + 1, string.Join(" ", table.Where(c => c.CardSlot % 7 == column).Select(c => Slot(c)))));
+        sb.AppendLine("foundations: " + string.Join(" ", logic.Foundations.Select(f => f.CardsOnFoundation.Count == 0 ? "-" : Code(f.CardsOnFoundation.Last()))));
+        CardBehaviour top = logic.DrawnCards.LastOrDefault();
+        sb.AppendLine(string.Format("stock: {0}  drawn: {1} ({2})", logic.CardsOnDeck.Count, top == null ? "-" : Code(top), logic.DrawnCards.Count));
+        List<string> arrows = logic.TutorialArrows.Where(a => a != null && a.activeInHierarchy).Select(a => PointedAt(logic, a.transform.position)).ToList();
+        if (arrows.Count > 0) sb.AppendLine("arrows: " + string.Join(", ", arrows));
+    }
+
     static string Slot(CardBehaviour c)
     {
         return c.CardSlot + ":" + Code(c) + (c.numberOfBlockerCards > 0 ? "*" : "");
@@ -143,6 +159,12 @@ public static class Printer
             .Select(c => new KeyValuePair<string, Vector3>(Code(c), c.transform.position)).ToList();
         places.Add(new KeyValuePair<string, Vector3>("deck", logic.cardGameLayout.DeckHolder.position));
         if (logic.DrawnCards.Count > 0) places.Add(new KeyValuePair<string, Vector3>("drawn " + Code(logic.DrawnCards.Last()), logic.cardGameLayout.DrawnCardHolder.position));
+        ClassicSolitaireLogic klondike = logic as ClassicSolitaireLogic;
+        if (klondike != null)
+        {
+            places.AddRange(klondike.Foundations.Select((f, i) => new KeyValuePair<string, Vector3>("f" + (i + 1), f.FoundationTransform.position)));
+            places.AddRange(klondike.EmptySlotForKing.Select(s => new KeyValuePair<string, Vector3>("c" + (s + 1), logic.cardGameLayout.CardSlots[s])));
+        }
         return places.OrderBy(p => Vector3.Distance(new Vector3(p.Value.x, p.Value.y, 0), new Vector3(arrow.x, arrow.y, 0))).First().Key;
     }
 }
