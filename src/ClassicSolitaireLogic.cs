@@ -142,6 +142,7 @@ public class ClassicSolitaireLogic : CardGamelogic
                 AvailableCards.Add(cardOnTable);
             }
         }
+        OnFinishDealCardsEvent(this);
     }
     void AssignEmptySlotForKings()
     {
@@ -321,9 +322,9 @@ public class ClassicSolitaireLogic : CardGamelogic
                 EmptySlotForKing.Add(cardToMove.CardSlot); //This slot is now empty
             }
         }
-        // Last() throws if DrawnCards is empty, so this expects at least one card already drawn.
-        CardBehaviour lastCardFromDraw = DrawnCards.Last();
-        lastCardFromDraw.Interactable = false; //Old card shouldn't be interactable
+        // The drawn pile is empty when the returning card was the only one drawn.
+        if (DrawnCards.Count > 0)
+            DrawnCards.Last().Interactable = false; //Old card shouldn't be interactable
         TransferCardToNewCardList(cardToMove, DrawnCards, cardGameLayout.DrawnCardHolder, true);
         
         Vector3 moveToPos = cardGameLayout.DrawnCardHolder.position - new Vector3(0, 0, (DrawnCards.Count * 0.002f));
@@ -1026,8 +1027,8 @@ public class ClassicSolitaireLogic : CardGamelogic
     protected override void OnCardMoveToPileEvent(CardGamelogic cgl)
     {
         base.OnCardMoveToPileEvent(cgl);
-        //Check if any card is left on table or deck, if not, we win
-        if (CardsOnTable.Count == 0 && CardsOnDeck.Count == 0)
+        //Check if any card is left on table, deck or drawn pile, if not, we win
+        if (CardsOnTable.Count == 0 && CardsOnDeck.Count == 0 && DrawnCards.Count == 0)
         {
             OnGameWin(this);
             return;
@@ -1037,8 +1038,8 @@ public class ClassicSolitaireLogic : CardGamelogic
         if (CurrentlyAutocompleting)
             return;
 
-        //If there are cards left on deck, don't check or enable autocomplete
-        if (CardsOnDeck.Count > 0)
+        //If there are cards left on deck or drawn pile, don't check or enable autocomplete
+        if (CardsOnDeck.Count > 0 || DrawnCards.Count > 0)
         {
             return;
         }
@@ -1221,7 +1222,7 @@ public class ClassicSolitaireLogic : CardGamelogic
             {
                 continue;
             }
-            else if ((card.Interactable && card.CardSlot > 7) || (DrawnCards.Count > 1 && card == DrawnCards.Last())) // King on lower row or on top of the drawn cards
+            else if ((card.Interactable && card.CardSlot > 7) || (DrawnCards.Count > 0 && card == DrawnCards.Last())) // King on lower row or on top of the drawn cards
             {
                 if (EmptySlotForKing.Count > 0)
                 {
