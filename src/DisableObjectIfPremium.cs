@@ -4,5 +4,6 @@ public class DisableObjectIfPremium : MonoBehaviour
 {
     void OnEnable()
     {
+        if (IAPController.IsPurchasedRemoveAds) gameObject.SetActive(false);
     }
 }
