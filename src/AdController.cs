@@ -107,6 +107,7 @@ public class AdController : MonoBehaviour
         MoPub.requestInterstitialAd(interstitialID);
         MoPubManager.onInterstitialLoadedEvent += MoPubManager_onInterstitialLoadedEvent;
         MoPubManager.onInterstitialDismissedEvent += ChangeUIStateOnFullScreenAdDismissed;
+        MoPubManager.onInterstitialExpiredEvent += MoPubManager_onInterstitialExpiredEvent;
 
         #endregion
         
@@ -150,6 +151,7 @@ public class AdController : MonoBehaviour
         #region Fullscreen Ad
         MoPubManager.onInterstitialLoadedEvent -= MoPubManager_onInterstitialLoadedEvent;
         MoPubManager.onInterstitialDismissedEvent -= ChangeUIStateOnFullScreenAdDismissed;
+        MoPubManager.onInterstitialExpiredEvent -= MoPubManager_onInterstitialExpiredEvent;
 
         #endregion
         
