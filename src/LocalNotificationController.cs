@@ -46,9 +46,7 @@ public class LocalNotificationController : MonoBehaviour
   
   void Start ()
   {
-    // Random.Range with ints excludes the upper bound, so with five messages this picks index 0 to
-    // 3 and the last message never appears.
-    randomIndex = UnityEngine.Random.Range(0, messages.Length -1);
+    randomIndex = UnityEngine.Random.Range(0, messages.Length);
     GameSettings.OnNotificationSettingChange += GameSettings_OnNotificationSettingChange;
     UIManager.OnChangeUIStateEvent  += UIManager_OnChangeUIStateEvent;
   }
