@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine's WWW and WWWForm: real HTTP. The setting GAME_SERVER_URL
 // (default http://127.0.0.1:5080) points every request's scheme, host and port at the server
 // stand-in on this machine, keeping path and query, so nothing leaves this machine. A coroutine that yields a WWW resumes when
-// it is done; the frame waits for the answer, so the simulated clock stays the same.
+// it is done; the frame waits for the answer, so the simulated clock stays the same. WWW goes
+// there directly: http_proxy is for AdController's reachability probe only.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -18,7 +19,7 @@ namespace UnityEngine
 
     public class WWW : CustomYieldInstruction, IDisposable
     {
-        static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(10) };
         readonly Task<HttpResponseMessage> request;
         byte[] body;
         string failure;
