@@ -1,6 +1,7 @@
 // Stand-in for the MoPub ads plugin. A requested ad loads in the next frame; banners,
 // interstitials and rewarded videos print when shown; a rewarded video ends with its reward;
-// a loaded interstitial can expire (ExpireInterstitial).
+// a loaded interstitial can expire (ExpireInterstitial); a test can make the network have no ad
+// to serve (AnswerNoFillForTest).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -10,9 +11,13 @@ public enum MoPubAdPosition { TopLeft, TopCenter, TopRight, Centered, BottomLeft
 public static class MoPub
 {
     static string banner;
+    static bool noFill;
     static readonly HashSet<string> interstitials = new HashSet<string>(), videos = new HashSet<string>();
 
     public static string Banner { get { return banner; } }
+
+    /// <summary>For tests only: requested interstitials and videos never load.</summary>
+    public static void AnswerNoFillForTest(bool none) { noFill = none; }
 
     public static void createBanner(string adUnitId, MoPubAdPosition position)
     {
@@ -30,6 +35,7 @@ public static class MoPub
 
     public static void requestInterstitialAd(string adUnitId)
     {
+        if (noFill) return;
         Engine.Post(() => { interstitials.Add(adUnitId); MoPubManager.Raise(MoPubManager.onInterstitialLoadedEvent); });
     }
 
@@ -50,6 +56,7 @@ public static class MoPub
 
     public static void requestRewardedVideo(string adUnitId)
     {
+        if (noFill) return;
         Engine.Post(() => { videos.Add(adUnitId); if (MoPubManager.onRewardedVideoLoadedEvent != null) MoPubManager.onRewardedVideoLoadedEvent(adUnitId); });
     }
 

@@ -1,7 +1,8 @@
 // Stand-in for the VoxelBusters native plugins (billing, game services, local notifications).
 // Billing answers unpaid: the configured products come back with none owned, a purchase fails
 // and a restore finds nothing. Only a test's own call (Billing.AnswerPaidForTest) makes it answer
-// paid. Game services sign in a local player, keep achievement progress and leaderboard scores
+// paid: a purchase then goes through, a restore finds the configured products, and what was bought
+// or restored is owned from then on. Game services sign in a local player, keep achievement progress and leaderboard scores
 // and print them when their screens are shown. Notifications are kept, cancelled and printed.
 // Answers arrive in the next frame, as the native side answers later.
 using System;
@@ -67,21 +68,24 @@ namespace VoxelBusters.NativePlugins
         public static event RestorePurchasesCompletion DidFinishRestoringPurchasesEvent;
 
         static bool paid;
+        static readonly HashSet<string> owned = new HashSet<string>();
 
-        /// <summary>For tests only: the store answers that every configured product is owned.</summary>
-        public static void AnswerPaidForTest(bool owned) { paid = owned; }
+        /// <summary>For tests only: the store answers paid (purchases go through, restores find the
+        /// configured products).</summary>
+        public static void AnswerPaidForTest(bool answerPaid) { paid = answerPaid; }
 
         public void RequestForBillingProducts(BillingProduct[] products)
         {
             Engine.Post(() => { if (DidFinishRequestForBillingProductsEvent != null) DidFinishRequestForBillingProductsEvent(products, null); });
         }
 
-        public bool IsProductPurchased(BillingProduct product) { return paid && product != null; }
+        public bool IsProductPurchased(BillingProduct product) { return product != null && owned.Contains(product.ProductIdentifier); }
 
         public void BuyProduct(BillingProduct product)
         {
             BillingTransaction t = Transaction(product.ProductIdentifier, paid ? eBillingTransactionState.PURCHASED : eBillingTransactionState.FAILED);
             Console.WriteLine("store: purchase " + product.ProductIdentifier + (paid ? " bought" : " failed"));
+            if (paid) owned.Add(product.ProductIdentifier);
             Engine.Post(() => { if (DidFinishProductPurchaseEvent != null) DidFinishProductPurchaseEvent(t); });
         }
 
@@ -89,6 +93,7 @@ namespace VoxelBusters.NativePlugins
         {
             BillingTransaction[] found = paid ? NPSettings.Billing.Products.Select(p => Transaction(p.ProductIdentifier, eBillingTransactionState.RESTORED)).ToArray() : new BillingTransaction[0];
             Console.WriteLine("store: restore found " + found.Length);
+            owned.UnionWith(found.Select(t => t.ProductIdentifier));
             Engine.Post(() => { if (DidFinishRestoringPurchasesEvent != null) DidFinishRestoringPurchasesEvent(found, null); });
         }
 
@@ -129,7 +134,7 @@ namespace VoxelBusters.NativePlugins
         public bool IsAuthenticated { get; private set; }
         public void Authenticate(Action<bool, string> onCompletion)
         {
-            Engine.Post(() => { IsAuthenticated = true; onCompletion(true, null); });
+            Engine.Post(() => { IsAuthenticated = true; Console.WriteLine("game services: signed in " + this); onCompletion(true, null); });
         }
         public override string ToString() { return "[LocalUser: Player]"; }
     }
@@ -215,7 +220,7 @@ namespace VoxelBusters.NativePlugins
         public string ScheduleLocalNotification(CrossPlatformNotification notification)
         {
             Scheduled.Add(notification);
-            Console.WriteLine(string.Format("notification: scheduled \"{0}\" at {1:u} every {2}", notification.AlertBody, notification.FireDate, notification.RepeatInterval));
+            Console.WriteLine(string.Format("notification: scheduled \"{0}\" at {1:yyyy-MM-dd HH:mm:ss} every {2}", notification.AlertBody, notification.FireDate, notification.RepeatInterval));
             return Scheduled.Count.ToString();
         }
 
