@@ -101,7 +101,7 @@ public class GameHost
         float start = Time.unscaledTime;
         int quiet = 0;
         string last = null;
-        while (Time.unscaledTime - start < MaxSettleSeconds)
+        while (Time.unscaledTime - start < minimumSeconds + MaxSettleSeconds)
         {
             Step();
             string now = Snapshot();
