@@ -59,3 +59,13 @@ public class AnimationEvent : StateMachineBehaviour
         Engine.SendMessage(animator.gameObject, method);
     }
 }
+
+/// <summary>A prompt animation: prints its message when it starts playing.</summary>
+public class PromptAnimation : StateMachineBehaviour
+{
+    public string text;
+    public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+        Console.WriteLine("prompt: " + text);
+    }
+}

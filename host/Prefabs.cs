@@ -97,7 +97,9 @@ public static class Prefabs
         Text(video.transform, "Message", "Watch a video for more?");
         offer.okButton = Button(video.transform, "Watch");
         offer.cancelButton = Button(video.transform, "Cancel");
-        offer.removeAdsButton = Button(video.transform, "Remove Ads");
+        // Its own code only closes the panel; the purchase is the button's OnClickRemoveAds, as on HOME.
+        offer.removeAdsButton = Ui("Remove Ads", video.transform, typeof(Button), typeof(OnClickRemoveAds)).GetComponent<Button>();
+        offer.removeAdsButton.GetComponent<OnClickRemoveAds>().animator = offer.animator;
 
         GameObject notReady = Panel("RewardedVideoNotReadyPanel");
         RewardedVideoNotReadyPanel notReadyPanel = Add<RewardedVideoNotReadyPanel>(notReady);
@@ -207,7 +209,7 @@ public static class Prefabs
         animator.AddState("Tutorial", "TriggerGameTutorial", null, StateLength, To(UIState.GAME_TUTORIAL));
         animator.AddState("BestScore", "TriggerBestScore", null, StateLength, To(UIState.BEST_SCORE));
         animator.AddState("Settings", "TriggerGameSetting", null, StateLength, To(UIState.SETTINGS, true));
-        animator.AddState("OfflinePrompt", "TriggerGameScreenPrompt", null, 1.5f);
+        animator.AddState("OfflinePrompt", "TriggerGameScreenPrompt", null, 1.5f, new PromptAnimation { text = "Please check your internet connection" });
     }
 
     static void GameScreen()
@@ -301,7 +303,11 @@ public static class Prefabs
             for (int i = 0; i < count; i++)
             {
                 behaviour.buttons[i] = Button(prompt.transform, count == 1 ? "OK" : i == 0 ? "OK" : "Open");
-                if (name == "MotDPrompt" && i == 1) Ui("Image", behaviour.buttons[i].transform, typeof(Image));
+                if (name == "MotDPrompt" && i == 1)
+                {
+                    Ui("Image", behaviour.buttons[i].transform, typeof(Image));
+                    behaviour.buttons[i].gameObject.SetActive(false); // shown once its image has loaded
+                }
             }
             if (name != "UpdateNoXPrompt") behaviour.closeButton = Button(prompt.transform, "Close");
             Engine.RegisterResource("PromptPrefabs/" + name, prompt);

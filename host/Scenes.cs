@@ -53,6 +53,8 @@ public static class Scenes
     static void Managers(bool klondike)
     {
         NPSettings.Billing.Products = new[] { new BillingProduct { Name = "Remove Ads", ProductIdentifier = "com.zalvovia.pyramid.removeads" } };
+        NPBinding.GameServices.AchievementSteps[GameServicesManager.Classic_Master] = NPBinding.GameServices.AchievementSteps[GameServicesManager.Grand_Schemer] = 10;
+        NPBinding.GameServices.AchievementSteps[GameServicesManager.Pyramid_Master] = NPBinding.GameServices.AchievementSteps[GameServicesManager.Grand_Master] = 50;
         Obj("ServerDataController", null, typeof(ServerDataController));
         GameObject sound = Obj("SoundController", null, typeof(SoundController), typeof(AudioSource), typeof(AudioSource));
         SoundController sc = sound.GetComponent<SoundController>();
