@@ -11,7 +11,9 @@ public class HostRun
     public readonly string Output;
     public readonly string[] Screens;
 
-    public HostRun(string script, string dataPath = null, int seed = 1, string extraArgs = "")
+    /// <param name="server">where the game's server requests and AdController's reachability probe
+    /// go (GAME_SERVER_URL, http_proxy); by default a closed port, so the game is offline.</param>
+    public HostRun(string script, string dataPath = null, int seed = 1, string extraArgs = "", string server = "http://127.0.0.1:9")
     {
         dataPath = dataPath ?? NewDataPath();
         string hostDll = Path.Combine(AppContext.BaseDirectory, "Host.dll");
@@ -22,6 +24,7 @@ public class HostRun
             RedirectStandardError = true,
             UseShellExecute = false
         };
+        start.Environment["GAME_SERVER_URL"] = start.Environment["http_proxy"] = server;
         using (Process p = Process.Start(start))
         {
             p.ErrorDataReceived += (s, e) => { };
