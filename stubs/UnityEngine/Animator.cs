@@ -37,12 +37,16 @@ namespace UnityEngine
         public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
     }
 
+    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+
     public class Animator : Behaviour
     {
         static Dictionary<int, string> names = new Dictionary<int, string>();
         static List<Animator> all = new List<Animator>();
 
         public bool applyRootMotion;
+        /// <summary>UnscaledTime: states run on while Time.timeScale is 0.</summary>
+        public AnimatorUpdateMode updateMode;
         public List<AnimatorState> states = new List<AnimatorState>();
         [NonSerialized] Dictionary<int, float> parameters = new Dictionary<int, float>();
         [NonSerialized] List<KeyValuePair<int, float>> pending = new List<KeyValuePair<int, float>>();
@@ -132,7 +136,7 @@ namespace UnityEngine
             foreach (KeyValuePair<int, float> p in pending.ToList()) { pending.Remove(p); Evaluate(p.Key, p.Value); }
             foreach (AnimatorState s in exiting.ToList()) { exiting.Remove(s); Exit(s); }
             if (current == null || enteredFrame == Time.frameCount) return;
-            elapsed += Time.deltaTime;
+            elapsed += updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime;
             if (elapsed < current.length) return;
             AnimatorState done = current;
             current = null;

@@ -362,6 +362,7 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
+        internal static float unscaledDeltaTime { get; private set; }
         public static float timeScale = 1;
         public static int frameCount { get; private set; }
         internal static void Advance(float step)
@@ -370,6 +371,7 @@ namespace UnityEngine
             deltaTime = step * timeScale;
             time += deltaTime;
             unscaledTime += step;
+            unscaledDeltaTime = step;
         }
     }
 
