@@ -59,3 +59,15 @@ public class AnimationEvent : StateMachineBehaviour
         Engine.SendMessage(animator.gameObject, method);
     }
 }
+
+/// <summary>What an animation clip does to a child of the animated object: shows or hides it
+/// when its state starts.</summary>
+public class ShowChild : StateMachineBehaviour
+{
+    public string child;
+    public bool show;
+    public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+        animator.transform.Find(child).gameObject.SetActive(show);
+    }
+}

@@ -60,10 +60,12 @@ public static class Prefabs
     }
 
     /// <summary>A UI element: UIElementBehaviour and an animator whose GameExit ends in
-    /// DestroyObjectOnExitAnimation.</summary>
+    /// DestroyObjectOnExitAnimation. UI animates in unscaled time, so the menu overlay still
+    /// runs while the game has stopped time.</summary>
     static GameObject Panel(string name, string path = null)
     {
         GameObject panel = Ui(name, null, typeof(UIElementBehaviour), typeof(Animator));
+        panel.GetComponent<Animator>().updateMode = AnimatorUpdateMode.UnscaledTime;
         panel.GetComponent<Animator>().AddState("Exit", "GameExit", null, StateLength, new DestroyObjectOnExitAnimation());
         Engine.RegisterResource(path ?? name, panel);
         return panel;
@@ -214,7 +216,13 @@ public static class Prefabs
     {
         GameObject game = Panel("Panel-Game Screen");
         Animator animator = game.GetComponent<Animator>();
-        animator.AddState("OfflinePrompt", "TriggerGameScreenPrompt", null, 1.5f);
+        // The offline prompt: the trigger shows it, its OK sets the trigger again to hide it.
+        GameObject offline = Ui("Offline Prompt", game.transform);
+        Text(offline.transform, "Message", "No internet connection.");
+        Button(offline.transform, "OK", Add<ButtonManager>(game).TurnOffGameScreenPrompt);
+        offline.SetActive(false);
+        animator.AddState("OfflinePrompt", "TriggerGameScreenPrompt", null, StateLength, new ShowChild { child = "Offline Prompt", show = true });
+        animator.AddState("OfflinePromptOff", "TriggerGameScreenPrompt", null, StateLength, new ShowChild { child = "Offline Prompt", show = false }).from = "OfflinePrompt";
         Add<ChangeUIAnimationOnOrientationChange>(game);
         StatUI stats = Add<StatUI>(game);
         stats.score = Text(game.transform, "Score");
@@ -234,7 +242,11 @@ public static class Prefabs
 
         AutoCompleteController auto = Add<AutoCompleteController>(game);
         auto.AutoCompleteButton = Button(game.transform, "Autocomplete");
+        auto.AutoCompleteButton.gameObject.SetActive(false);
         auto.animator = animator;
+        animator.AddState("AutoCompletePortrait", "TriggerAutoCompletePortrait", null, StateLength, new ShowChild { child = "Autocomplete", show = true });
+        animator.AddState("AutoCompleteLandscape", "TriggerAutoCompleteLandscape", null, StateLength, new ShowChild { child = "Autocomplete", show = true });
+        animator.AddState("AutoCompleteOff", "TriggerAutoCompleteOff", null, StateLength, new ShowChild { child = "Autocomplete", show = false });
 
         FlyingScore flying = Add<FlyingScore>(game);
         flying.text = Text(game.transform, "Flying Score");
