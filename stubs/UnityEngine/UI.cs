@@ -40,7 +40,7 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { runtime.Add(call); }
-        public void RemoveListener(UnityAction call) { runtime.Remove(call); }
+        public void RemoveListener(UnityAction call) { runtime.RemoveAll(d => d.Equals(call)); }
         public void AddPersistentListener(UnityAction call) { persistent.Add(call); }
         public void Invoke() { Call(); }
     }
@@ -48,7 +48,7 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { runtime.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { runtime.Remove(call); }
+        public void RemoveListener(UnityAction<T0> call) { runtime.RemoveAll(d => d.Equals(call)); }
         public void Invoke(T0 arg0) { Call(arg0); }
     }
 }
