@@ -13,6 +13,9 @@ public class GameHost
 {
     readonly HostOptions options;
     const float MaxSettleSeconds = 30;
+    /// <summary>Where the camera stood when the last command began, and whether it moved since.</summary>
+    public static Vector3 CameraRest;
+    public static bool CameraShook;
 
     public GameHost(HostOptions options) { this.options = options; }
 
@@ -44,6 +47,8 @@ public class GameHost
         string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
         string arg = words.Length > 1 ? string.Join(" ", words.Skip(1)) : null;
         float wait = 0;
+        CameraShook = false;
+        if (Camera.main != null) CameraRest = Camera.main.transform.position;
         switch (words[0])
         {
             case "tap":
@@ -120,6 +125,7 @@ public class GameHost
         foreach (AdController ad in Engine.SceneObjects.SelectMany(g => g.GetComponents<AdController>()))
             for (int i = 0; i < 100 && ad.isChecking; i++) System.Threading.Thread.Sleep(20);
         Engine.Step();
+        if (Camera.main != null && Camera.main.transform.position != CameraRest) CameraShook = true;
     }
 
     static string Snapshot()

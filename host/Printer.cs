@@ -1,6 +1,7 @@
 // Prints what the screen shows: the UI state and mode, the visible panels with their buttons
-// and texts, and the table by slot with card codes (covered cards marked *), the stock, the
-// drawn pile, the discard pile and the hint arrows.
+// and texts, and the table by slot with card codes (covered cards marked *, selected ones +,
+// ones off their slot ~), the stock, the drawn pile, the discard pile, the hint arrows and a
+// camera shake.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -68,6 +69,7 @@ public static class Printer
         if (ParticleSystem.Played.Count > 0)
             sb.AppendLine("particles: " + string.Join(", ", ParticleSystem.Played.GroupBy(n => n.Replace("(Clone)", "")).Select(g => g.Key + (g.Count() > 1 ? " x" + g.Count() : ""))));
         ParticleSystem.Played.Clear();
+        if (GameHost.CameraShook) sb.AppendLine("camera: shook" + (Camera.main.transform.position == GameHost.CameraRest ? ", back in place" : ", left off its place"));
         return sb.ToString().TrimEnd();
     }
 
@@ -133,7 +135,9 @@ public static class Printer
 
     static string Slot(CardBehaviour c)
     {
-        return c.CardSlot + ":" + Code(c) + (c.numberOfBlockerCards > 0 ? "*" : "");
+        PyramidCardBehaviour p = c as PyramidCardBehaviour;
+        bool offSlot = p != null && (Vector2)c.transform.position != (Vector2)c.gameLogic.GetSlotPosition(c.CardSlot);
+        return c.CardSlot + ":" + Code(c) + (c.numberOfBlockerCards > 0 ? "*" : "") + (p != null && p.GlowObject.activeSelf ? "+" : "") + (offSlot ? "~" : "");
     }
 
     /// <summary>The card or holder nearest to an arrow, which sits just below what it points at.</summary>
