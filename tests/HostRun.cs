@@ -53,5 +53,12 @@ public class HostRun
         return m.Success ? m.Groups[1].Value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries) : new string[0];
     }
 
-    public static int Count(string screen, string name) { return int.Parse(Regex.Match(screen, name + @": (\d+)").Groups[1].Value); }
+    public static int Count(string screen, string name) { return int.Parse(Regex.Match(screen, name + @": \+?(\d+)").Groups[1].Value); }
+
+    /// <summary>The game time shown, in seconds.</summary>
+    public static int Time(string screen)
+    {
+        Match m = Regex.Match(screen, @"Time: (\d+):(\d+)");
+        return int.Parse(m.Groups[1].Value) * 60 + int.Parse(m.Groups[2].Value);
+    }
 }

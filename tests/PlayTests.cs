@@ -1,0 +1,95 @@
+using System.Linq;
+using Xunit;
+
+/// <summary>Pairing by tap and drag, drawing, refreshing and losing, with their sounds and
+/// effects, on the seed 1 Classic deal: row 7 is AD 10S JH 6S 8C 2C QD, the stock starts 6H 3C 6D
+/// QC 2D 10D 3S KC.</summary>
+public class PlayTests
+{
+    static readonly HostRun Play = new HostRun(string.Join("\n", "click No", "click Classic",
+        "tap 4S", "tap 10S", "tap 10S", "tap AD", "tap QD", "tap 10S", "tap 8C", "tap JH", "tap 2C",
+        "drag 6S 8C", "drag 6S deck", "tap deck", "tap deck", "drag 10S 3C",
+        "tap deck", "tap deck", "tap deck", "tap deck", "tap deck", "tap deck", "tap KC"));
+
+    static string[] Row7(int command) { return HostRun.Row(Play.Screens[command], "row 7"); }
+
+    [Fact]
+    public void TapsPairThirteensAndKingsAloneAndAWrongPairShakesThenClears()
+    {
+        Assert.Contains("sound: tapBlockCardSound", Play.Screens[3]); // a covered card only sounds
+        Assert.DoesNotContain(Row7(3), c => c.EndsWith("+"));
+        Assert.Contains("22:10S+", Row7(4));
+        Assert.Contains("22:10S", Row7(5)); // a second tap deselects
+        Assert.Equal(new[] { "22:10S", "23:JH", "24:6S", "25:8C", "26:2C" }, Row7(7));
+        Assert.Equal(2, HostRun.Count(Play.Screens[7], "pile"));
+        Assert.Contains("camera: shook, back in place", Play.Screens[9]); // 10 + 8: the wrong pair shakes
+        Assert.Equal(new[] { "22:10S", "23:JH", "24:6S", "25:8C", "26:2C" }, Row7(9)); // and its selection clears
+        Assert.Contains("20:4S", HostRun.Row(Play.Screens[11], "row 6")); // uncovered by JH and 2C
+        Assert.Equal(20, HostRun.Count(Play.Screens[11], "Score")); // the wrong pair ended the combo
+        Assert.Contains("stock: 16  drawn: 3S (6)  pile: 7", Play.Screens[23]); // the drawn king went alone
+    }
+
+    [Fact]
+    public void DragsPairOnAPartnerAndReturnFromAWrongCardOrFromNothing()
+    {
+        foreach (int drag in new[] { 12, 13 })
+        {
+            Assert.Contains("camera: shook, back in place", Play.Screens[drag]);
+            Assert.Equal(new[] { "22:10S", "24:6S", "25:8C" }, Row7(drag)); // 6S back in its slot
+        }
+        Assert.Contains("stock: 22  drawn: 3C (2)  pile: 4", Play.Screens[15]);
+        Assert.Contains("stock: 22  drawn: 6H (1)  pile: 6", Play.Screens[16]); // 10S and the drawn 3C
+        Assert.Equal(new[] { "24:6S", "25:8C" }, Row7(16));
+    }
+
+    [Fact]
+    public void DrawTurnsTheNextStockCardOntoTheDrawnPile()
+    {
+        Assert.Contains("stock: 24  drawn: - (0)", Play.Screens[13]);
+        Assert.Contains("stock: 23  drawn: 6H (1)", Play.Screens[14]);
+    }
+
+    [Fact]
+    public void CuesAndParticlesPlayOnMoves()
+    {
+        string pair = Play.Screens[7];
+        foreach (string cue in new[] { "validMoveSound", "cardMatchSound", "landingOnPileSound" })
+            Assert.Contains("sound: " + cue, pair);
+        Assert.Contains("DiamondParticle, DiamondParticle2", pair); // AD and QD on their way to the pile
+        Assert.Contains("sound: invalidMoveSound", Play.Screens[9]);
+        Assert.Contains("PileParticle", Play.Screens[23]); // a king lands on the pile
+    }
+
+    [Fact]
+    public void MenuOverlayStopsTimeAndHomeEndsTheGameAndRestartDealsAnew()
+    {
+        HostRun run = new HostRun("click No\nclick Classic\ndrag AD QD\nclick Menu\nwait 3\nclick Close\nwait 2\nclick Menu\nclick Restart\nclick Menu\nclick Home");
+        string[] s = run.Screens;
+        Assert.Equal("HOME_OVERLAY", HostRun.State(s[4]));
+        Assert.Contains("[Panel-Home Menu Overlay]", s[4]);
+        Assert.Equal(HostRun.Time(s[4]), HostRun.Time(s[5])); // no time passes under the overlay
+        Assert.Equal("GAME", HostRun.State(s[6]));
+        Assert.True(HostRun.Time(s[7]) >= HostRun.Time(s[6]) + 2);
+        Assert.Equal("GAME", HostRun.State(s[9]));
+        Assert.Contains("stock: 24  drawn: - (0)  pile: 0", s[9]); // a new deal
+        Assert.Equal(7, HostRun.Row(s[9], "row 7").Length);
+        Assert.NotEqual(HostRun.Row(s[2], "row 7"), HostRun.Row(s[9], "row 7"));
+        Assert.Equal(0, HostRun.Count(s[9], "Score"));
+        Assert.Equal("HOME", HostRun.State(run.Last));
+        Assert.DoesNotContain("table:", run.Last);
+    }
+
+    [Fact]
+    public void AfterThreeRefreshesTheNextTapOnTheEmptyStockLoses()
+    {
+        // 24 draws empty the stock; each refresh turns the drawn pile back and draws its first
+        // card again, so 23 more draws empty it once more.
+        string refreshes = string.Concat(Enumerable.Repeat("\ntap deck" + string.Concat(Enumerable.Repeat("\ntap deck", 23)), 3));
+        HostRun run = new HostRun("click No\nclick Classic" + string.Concat(Enumerable.Repeat("\ntap deck", 24)) + refreshes + "\ntap deck");
+        Assert.Contains("stock: 0  drawn: 10H (24)", run.Screens[26]);
+        Assert.Contains("stock: 23  drawn: 6H (1)", run.Screens[27]); // the first refresh
+        Assert.Equal("GAME", HostRun.State(run.Screens[run.Screens.Length - 2]));
+        Assert.Equal("GAME_LOSE", HostRun.State(run.Last));
+        Assert.Contains("[Panel-Game Lose]", run.Last);
+    }
+}
