@@ -40,6 +40,8 @@ public class WinTests
     {
         int win = Win(Later);
         string panel = Later.Screens[win + 1]; // 5 s later, the counting is done
+        Assert.Contains("sound: WinSoundSequence1", Later.Screens[win]);
+        Assert.Contains("sound: WinSoundSequence2", Later.Screens[win] + panel);
         int moves = HostRun.Count(panel, "Moves"), time = HostRun.Time(panel);
         Assert.Equal(100 - moves, HostRun.Count(panel, "Move Bonus"));
         Assert.Equal(300 - time, HostRun.Count(panel, "Time Bonus"));
