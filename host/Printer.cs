@@ -44,7 +44,8 @@ public static class Printer
     public static IEnumerable<GameObject> Clickables()
     {
         return Canvases().SelectMany(c => c.gameObject.GetComponentsInChildren<Transform>()).Select(t => t.gameObject)
-            .Where(g => g.activeInHierarchy && g.GetComponents<IPointerClickHandler>().Length > 0);
+            .Where(g => g.activeInHierarchy && g.GetComponents<IPointerClickHandler>().Length > 0
+                && (g.GetComponentInParent<CanvasGroup>() == null || g.GetComponentInParent<CanvasGroup>().blocksRaycasts));
     }
 
     public static string Print()
