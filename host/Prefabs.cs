@@ -4,6 +4,7 @@
 // game's components and the buttons and texts they use; its animator ends its states in the
 // game's StateMachineBehaviours, as the controller assets did. Art is blank.
 using System;
+using System.Collections.Generic;
 using CardGameFramework;
 using TMPro;
 using UnityEngine;
@@ -188,7 +189,7 @@ public static class Prefabs
     {
         GameObject home = Panel("Panel-Home Screen");
         ButtonManager buttons = Add<ButtonManager>(home);
-        Button(home.transform, "Classic", buttons.OnClickClassicMode);
+        Ui("Sheen", Button(home.transform, "Classic", buttons.OnClickClassicMode).transform, typeof(Image), typeof(ButtonEffects));
         Button(home.transform, "Strategy", buttons.OnClickStrategyMode);
         Button(home.transform, "Settings", buttons.OnClickGoToSettings);
         Button(home.transform, "Best Score", buttons.OnClickBestScore);
@@ -228,6 +229,9 @@ public static class Prefabs
         foreach (string layout in new[] { "Portrait", "Landscape", "PhoneLandscapeStrategy", "TabletLandscape" })
             animator.AddState(layout + "Layout", "Trigger" + layout + "Layout", null, StateLength);
         Add<ChangeUIAnimationOnOrientationChange>(game);
+        OnChangeUIStateBehaviour perState = Add<OnChangeUIStateBehaviour>(game);
+        perState.gameObjects = new[] { Text(game.transform, "Tip", "Pair two cards that add up to 13.").gameObject };
+        perState.activeGameState = new List<UIState> { UIState.SHOW_AD_BEFORE_GAME_SCREEN, UIState.GAME };
         StatUI stats = Add<StatUI>(game);
         stats.score = Text(game.transform, "Score");
         stats.moves = Text(game.transform, "Moves");
@@ -312,6 +316,14 @@ public static class Prefabs
         GameObject win = Panel("Panel-Game Win Tutorial");
         Text(win.transform, "Message", "You finished the tutorial!");
         Back(win.transform, UIState.GAME).name = "Play";
+        // A card flies in with a gold trail: its animation calls TriggerSoundOnMove.PlaySound,
+        // and TriggerParticleOnMove trails it until the landed state.
+        GameObject flying = Ui("Flying Card", win.transform, typeof(Animator), typeof(TriggerSoundOnMove), typeof(TriggerParticleOnMove));
+        Animator fly = flying.GetComponent<Animator>();
+        fly.AddState("Fly", null, null, 0.6f, new AnimationEvent { method = "PlaySound" }).next = "Landed";
+        fly.AddState("Landed", "Landed", null, float.PositiveInfinity);
+        flying.GetComponent<TriggerParticleOnMove>().animator = fly;
+        flying.GetComponent<TriggerParticleOnMove>().StateName = "Landed";
         Overlay("Tutorial-Match-2-Cards", "Tap two cards that add up to 13.", true);
         Overlay("Tutorial-Select-King", "A king is 13 on its own: tap it.", true);
         Overlay("Tutorial-Draw-Card", "No match left: tap the stock to draw a card.", false);

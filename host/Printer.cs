@@ -94,7 +94,7 @@ public static class Printer
         GameObject ui = Canvases().SelectMany(c => c.gameObject.GetComponentsInChildren<Transform>()).Select(t => t.gameObject).FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         if (ui == null) return null;
         Animator animator = ui.GetComponent<Animator>();
-        return name + ": scale " + ui.transform.localScale.x.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + (animator != null && animator.LastStateName != null ? " last " + animator.LastStateName : "");
+        return name + ": at " + Math.Round(ui.transform.position.x) + "," + Math.Round(ui.transform.position.y) + " scale " + ui.transform.localScale.x.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + (animator != null && animator.LastStateName != null ? " last " + animator.LastStateName : "");
     }
 
     static string Pixel(Vector3 world)

@@ -67,6 +67,8 @@ public class PlayTests
         string[] s = run.Screens;
         Assert.Equal("HOME_OVERLAY", HostRun.State(s[4]));
         Assert.Contains("[Panel-Home Menu Overlay]", s[4]);
+        Assert.DoesNotContain("Tip:", s[4]); // the game screen's tip shows in GAME only
+        Assert.Contains("Tip:", s[6]);
         Assert.Equal(HostRun.Time(s[4]), HostRun.Time(s[5])); // no time passes under the overlay
         Assert.Equal("GAME", HostRun.State(s[6]));
         Assert.True(HostRun.Time(s[7]) >= HostRun.Time(s[6]) + 2);
@@ -77,6 +79,17 @@ public class PlayTests
         Assert.Equal(0, HostRun.Count(s[9], "Score"));
         Assert.Equal("HOME", HostRun.State(run.Last));
         Assert.DoesNotContain("table:", run.Last);
+    }
+
+    [Fact]
+    public void ButtonSheenSlidesAcrossThenReturnsToItsStart()
+    {
+        string[] s = new HostRun("click No" + string.Concat(Enumerable.Repeat("\nwait 0.2\nwhere Sheen", 18))).Screens;
+        int[] x = s.Where(t => t.Contains("Sheen: at")).Select(t => int.Parse(System.Text.RegularExpressions.Regex.Match(t, @"at (-?\d+),").Groups[1].Value)).ToArray();
+        int firstMove = System.Array.FindIndex(x, v => v < 0);
+        Assert.True(firstMove > 0);                    // it rests, then slides left
+        Assert.Contains(0, x.Skip(firstMove));         // and snaps back to its start
+        Assert.All(x, v => Assert.InRange(v, -165, 0)); // never past its cutoff
     }
 
     [Fact]

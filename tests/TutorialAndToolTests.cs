@@ -10,7 +10,7 @@ public class TutorialAndToolTests
     {
         string data = HostRun.NewDataPath();
         HostRun run = new HostRun(Tutorial + string.Concat(Enumerable.Repeat("tap deck\n", 5)) +
-            "drag 5C 8H\ndrag QD AD\ndrag 10D 3S\ndrag QS AH\ndrag 3C 10H\ndrag 6S 7C\ndrag 5S 8C\ndrag 7D 6H\ntap KS\ndrag 9S 4S\ntap KH\ndrag JD 2C\ntap KC\nclick Play", data);
+            "drag 5C 8H\ndrag QD AD\ndrag 10D 3S\ndrag QS AH\ndrag 3C 10H\ndrag 6S 7C\ndrag 5S 8C\ndrag 7D 6H\ntap KS\ndrag 9S 4S\ntap KH\ndrag JD 2C\ntap KC\nwhere Flying Card\nclick Play", data);
         string[] s = run.Screens;
         Assert.Equal("21:4D 22:3H 23:KD 24:10C 25:QC 26:8H 27:9D", string.Join(" ", HostRun.Row(s[1], "row 7")));
         Assert.Contains("[Tutorial-Match-2-Cards]", s[1]);
@@ -29,6 +29,7 @@ public class TutorialAndToolTests
         Assert.Equal("GAME_TUTORIAL", HostRun.State(s[16])); // four refreshes and no loss
         Assert.Equal("GAME_WIN_TUTORIAL", HostRun.State(s[29]));
         Assert.Contains("[Panel-Game Win Tutorial]", s[29]);
+        Assert.Contains("Flying Card: at 0,0 scale 1.00 last Landed", s[30]); // its flight ran to the end
         Assert.Equal("GAME", HostRun.State(run.Last));
         Assert.Contains("mode: Classic", run.Last);
         Assert.Equal(24, HostRun.Count(run.Last, "stock"));

@@ -31,6 +31,8 @@ namespace UnityEngine
         public string from;
         /// <summary>Entered when the animator first runs, without a parameter.</summary>
         public bool entry;
+        /// <summary>The state its end leads to by itself; none to rest.</summary>
+        public string next;
         public int parameter;
         /// <summary>The value the parameter must take; none for a trigger.</summary>
         public float? value;
@@ -142,6 +144,7 @@ namespace UnityEngine
             AnimatorState done = current;
             current = null;
             Exit(done);
+            if (done.next != null && !destroyed) Enter(states.First(st => st.name == done.next));
         }
 
         void Exit(AnimatorState s)
