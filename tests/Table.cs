@@ -25,7 +25,7 @@ sealed class Table : IDisposable
     public Table()
     {
         Camera camera = new GameObject("Main Camera", typeof(Camera)).GetComponent<Camera>();
-        camera.tag = "MainCamera";
+        camera.gameObject.tag = "MainCamera";
         camera.farClipPlane = 3.3f;
 
         // Never activated: SoundController.Awake would subscribe to static events for good. Its

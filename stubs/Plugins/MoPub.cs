@@ -6,7 +6,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum MoPubAdPosition { TopLeft, TopCenter, TopRight, Centered, BottomLeft, BottomCenter, BottomRight }
+public enum MoPubAdPosition { BottomCenter, BottomRight }
 
 public static class MoPub
 {
@@ -14,7 +14,6 @@ public static class MoPub
     static bool noFill;
     static readonly HashSet<string> interstitials = new HashSet<string>(), videos = new HashSet<string>();
 
-    public static string Banner { get { return banner; } }
 
     /// <summary>For tests only: requested interstitials and videos never load.</summary>
     public static void AnswerNoFillForTest(bool none) { noFill = none; }

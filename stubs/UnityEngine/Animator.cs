@@ -85,7 +85,6 @@ namespace UnityEngine
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
         public void SetBool(int id, bool value) { Set(id, value ? 1 : 0); }
         public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
-        public bool GetBool(string name) { float v; return parameters.TryGetValue(StringToHash(name), out v) && v == 1; }
         public void SetInteger(int id, int value) { Set(id, value); }
         public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
 

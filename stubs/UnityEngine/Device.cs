@@ -10,13 +10,13 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None, N = 110, Escape = 27, Space = 32, A = 97, B, C, D, E, F, G, H, I, J, K, L, M, O = 111, P, Q, R, S, T, U, V, W, X, Y, Z }
+    public enum KeyCode { None, H = 104, N = 110 }
 
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
+    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended }
 
-    public enum RuntimePlatform { Android = 11, IPhonePlayer = 8 }
+    public enum RuntimePlatform { Android = 11 }
 
     public enum SystemLanguage { English = 10 }
 
@@ -52,7 +52,6 @@ namespace UnityEngine
             TouchPhase phase = pointerDown && !wasDown ? TouchPhase.Began : !pointerDown ? TouchPhase.Ended : TouchPhase.Moved;
             return new Touch { position = pointer, phase = phase, fingerId = 0 };
         }
-        public static Vector3 mousePosition { get { return pointer; } }
         public static bool GetMouseButton(int button) { return button == 0 && pointerDown; }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 
@@ -177,11 +176,8 @@ namespace UnityEngine
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static int GetInt(string key, int defaultValue = 0) { int v; return int.TryParse(Get(key), out v) ? v : defaultValue; }
         public static void SetInt(string key, int value) { Set(key, value.ToString()); }
-        public static float GetFloat(string key, float defaultValue = 0) { float v; return float.TryParse(Get(key), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v) ? v : defaultValue; }
-        public static void SetFloat(string key, float value) { Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
         public static string GetString(string key, string defaultValue = "") { return Get(key) ?? defaultValue; }
         public static void SetString(string key, string value) { Set(key, value); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
         public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Values)); }
     }
 }

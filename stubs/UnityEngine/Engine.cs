@@ -50,7 +50,7 @@ namespace UnityEngine
             int index = sceneToLoad;
             sceneToLoad = -1;
             foreach (GameObject go in sceneObjects.ToList())
-                if (!go.destroyed && go.transform.parent == null && !go.keepOnLoad) DestroyNow(go);
+                if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
             ActiveScene = index;
             // As the engine loads a scene: every object is built and wired first, then each
             // wakes (Awake, OnEnable) in the order it was made.

@@ -9,7 +9,6 @@ namespace UnityEngine
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
         public static Vector2 zero { get { return new Vector2(0, 0); } }
-        public static Vector2 one { get { return new Vector2(1, 1); } }
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
         public float sqrMagnitude { get { return x * x + y * y; } }
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
@@ -183,15 +182,6 @@ namespace UnityEngine
         /// <summary>Ints: min inclusive, max exclusive (max when equal); floats: both inclusive.</summary>
         public static int Range(int min, int max) { return max <= min ? min : random.Next(min, max); }
         public static float Range(float min, float max) { return min + (float)random.NextDouble() * (max - min); }
-        public static float value { get { return (float)random.NextDouble(); } }
-    }
-
-    public struct Color
-    {
-        public float r, g, b, a;
-        public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
-        public static Color white { get { return new Color(1, 1, 1, 1); } }
-        public static Color clear { get { return new Color(0, 0, 0, 0); } }
     }
 
     public struct Rect

@@ -31,7 +31,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { Destroy(obj, 0); }
         public static void Destroy(Object obj, float t) { if (obj != null) Engine.QueueDestroy(obj, t); }
-        public static void DontDestroyOnLoad(Object obj) { Component c = obj as Component; GameObject go = c != null ? c.gameObject : obj as GameObject; if (go != null) go.transform.root.gameObject.keepOnLoad = true; }
 
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
         public static Object FindObjectOfType(Type type)
@@ -44,7 +43,6 @@ namespace UnityEngine
         }
 
         public static Object Instantiate(Object original) { return Instantiate(original, null); }
-        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             Object copy = Cloner.Clone(original, null, go => { go.transform.position = position; go.transform.rotation = rotation; });
@@ -56,7 +54,7 @@ namespace UnityEngine
     public class GameObject : Object
     {
         internal List<Component> components = new List<Component>();
-        internal bool activeSelfFlag = true, keepOnLoad, isPrefab;
+        internal bool activeSelfFlag = true, isPrefab;
         public string tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
@@ -143,7 +141,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public static GameObject Find(string name) { return Engine.sceneObjects.FirstOrDefault(g => !g.destroyed && g.activeInHierarchy && g.name == name); }
     }
 
     public class Component : Object
@@ -151,7 +148,6 @@ namespace UnityEngine
         [NonSerialized] GameObject m_gameObject;
         public GameObject gameObject { get { return m_gameObject; } internal set { m_gameObject = value; } }
         public Transform transform { get { return m_gameObject.transform; } }
-        public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
         public new string name { get { return m_gameObject != null ? m_gameObject.name : base.name; } set { if (m_gameObject != null) m_gameObject.name = value; base.name = value; } }
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
@@ -208,9 +204,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.PendingInvoke { target = this, method = methodName, at = Time.time + time }); }
         public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.target == (object)this); }
         public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.target == (object)this && i.method == methodName); }
-        public bool IsInvoking(string methodName) { return Engine.invokes.Exists(i => i.target == (object)this && i.method == methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     /// <summary>Copies an object's hierarchy as the engine's Instantiate does.</summary>

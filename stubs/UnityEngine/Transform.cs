@@ -17,7 +17,6 @@ namespace UnityEngine
 
         public Transform parent { get { return parentRaw; } set { SetParent(value, true); } }
         public Transform root { get { Transform t = this; while (t.parentRaw != null) t = t.parentRaw; return t; } }
-        public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public Transform Find(string n) { return children.Find(c => c.gameObject.name == n); }
         public Transform FindChild(string n) { return Find(n); }
@@ -35,7 +34,6 @@ namespace UnityEngine
         }
         public Vector3 lossyScale { get { return parentRaw == null ? localScale : Vector3.Scale(parentRaw.lossyScale, localScale); } }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
@@ -78,12 +76,7 @@ namespace UnityEngine
             if (wasActive && !isActive) foreach (Behaviour b in wasOn) b.OnBecameInactive();
             if (!wasActive && isActive) Engine.Activate(gameObject);
         }
-        public void SetAsLastSibling() { if (parentRaw != null) { parentRaw.children.Remove(this); parentRaw.children.Add(this); } }
     }
 
-    public class RectTransform : Transform
-    {
-        public Vector2 anchoredPosition;
-        public Vector2 sizeDelta;
-    }
+    public class RectTransform : Transform { }
 }

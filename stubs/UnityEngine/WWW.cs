@@ -58,7 +58,6 @@ namespace UnityEngine
             catch (Exception e) { failure = e.InnerException != null ? e.InnerException.Message : e.Message; }
         }
 
-        public bool isDone { get { Complete(); return true; } }
         public override bool keepWaiting { get { Complete(); return false; } }
         public string error { get { Complete(); return failure; } }
         public string text { get { Complete(); return body == null ? "" : System.Text.Encoding.UTF8.GetString(body); } }
