@@ -94,4 +94,23 @@ public class PyramidRuleTests
         Assert.Equal(expected.Select(c => c.name).OrderBy(n => n), found.Select(c => c.name).OrderBy(n => n));
         Assert.Equal(expected.Select(c => c.name).OrderBy(n => n), hinted.Select(c => c.name).OrderBy(n => n));
     }
+
+    [Fact]
+    public void ACardMovingWhenTheScreenTurnsSnapsToItsSlot()
+    {
+        using Table table = new Table();
+        PyramidCardBehaviour card = table.AddCard(CardType.Club, 4, table.Logic.CardsOnTable, 5);
+        Engine.Step(); // Start
+        ScreenOrientation before = OrientationController.CurrentScreenOrientation;
+        try
+        {
+            table.Logic.StartCoroutine(card.MoveCardCoroutine(new Vector3(2, 2, 3.2f), 1f));
+            Engine.Step();
+            Assert.NotEqual(table.Layout.CardSlots[5], card.transform.position);
+            OrientationController.CurrentScreenOrientation = before == ScreenOrientation.LandscapeLeft ? ScreenOrientation.Portrait : ScreenOrientation.LandscapeLeft;
+            Engine.Step();
+            Assert.Equal(table.Layout.CardSlots[5], card.transform.position);
+        }
+        finally { OrientationController.CurrentScreenOrientation = before; }
+    }
 }

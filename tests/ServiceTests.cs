@@ -119,7 +119,7 @@ public class ServiceJobTests
     static string Loss(HostRun run) { return run.Screens.First(s => HostRun.State(s) == "GAME_LOSE"); }
 
     [Fact]
-    public void RemoveAdsPromptsOfflineAndIsRefusedOnline()
+    public void RemoveAdsPromptsOfflineAndIsRefusedOnlineWhereRestoreFindsNothing()
     {
         string offline = new HostRun("click No\nclick Remove Ads").Last;
         Assert.Contains("prompt: ", offline);
@@ -129,6 +129,8 @@ public class ServiceJobTests
         Assert.Contains("store: purchase com.zalvovia.pyramid.removeads failed", run.Screens[2]);
         Assert.Contains(", Remove Ads", run.Screens[2]);
         Assert.Contains("ad: banner PHONE_BANNER_AD_UNIT_ID", run.Last);
+        string restore = new HostRun("click No\nclick Settings\nclick Restore", server: server.Url).Last;
+        Assert.Contains("Message: There were no purchases made on this account", restore);
     }
 
     [Fact]

@@ -29,6 +29,7 @@ public class TutorialAndToolTests
         Assert.Equal("GAME_TUTORIAL", HostRun.State(s[16])); // four refreshes and no loss
         Assert.Equal("GAME_WIN_TUTORIAL", HostRun.State(s[29]));
         Assert.Contains("[Panel-Game Win Tutorial]", s[29]);
+        Assert.Contains("achievement: Solitaire Savvy 100%", s[29]);
         Assert.Contains("Flying Card: at 0,0 scale 1.00 last Landed", s[30]); // its flight ran to the end
         Assert.Equal("GAME", HostRun.State(run.Last));
         Assert.Contains("mode: Classic", run.Last);
