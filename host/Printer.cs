@@ -57,6 +57,8 @@ public static class Printer
             return sb.ToString().TrimEnd();
         }
         sb.AppendLine("state: " + UIManager.Instance.currentState + "  mode: " + GameModeManager.currentGameMode);
+        TransitionScreenManager transition = UnityEngine.Object.FindObjectOfType<TransitionScreenManager>();
+        if (transition != null && transition.GetComponent<Image>().sprite != null) sb.AppendLine("transition: " + transition.GetComponent<Image>().sprite.name);
         foreach (Transform canvas in Canvases())
         {
             UIManager manager = canvas.GetComponent<UIManager>();

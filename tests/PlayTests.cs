@@ -68,6 +68,7 @@ public class PlayTests
         Assert.Equal("HOME_OVERLAY", HostRun.State(s[4]));
         Assert.Contains("[Panel-Home Menu Overlay]", s[4]);
         Assert.DoesNotContain("Tip:", s[4]); // the game screen's tip shows in GAME only
+        Assert.True(s.Select(t => System.Text.RegularExpressions.Regex.Match(t, "transition: (\\S+)").Value).Distinct().Count() > 1); // a random image each state
         Assert.Contains("Tip:", s[6]);
         Assert.Equal(HostRun.Time(s[4]), HostRun.Time(s[5])); // no time passes under the overlay
         Assert.Equal("GAME", HostRun.State(s[6]));
