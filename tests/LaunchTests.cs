@@ -8,6 +8,7 @@ public class LaunchTests
     {
         HostRun run = new HostRun("click No");
         Assert.Contains("video: ended", run.Screens[0]);
+        Assert.Contains("LoadingImage", run.Log); // LOADING showed its image, which went when its animation ended
         Assert.Equal("TUTORIAL_PROMPT", HostRun.State(run.Screens[0]));
         Assert.Equal("HOME", HostRun.State(run.Last));
         Assert.Contains("[Panel-Home Screen]", run.Last);
