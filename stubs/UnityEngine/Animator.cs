@@ -40,7 +40,7 @@ namespace UnityEngine
         public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
     }
 
-    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+    public enum AnimatorUpdateMode { Normal, UnscaledTime }
 
     public class Animator : Behaviour
     {
