@@ -378,9 +378,6 @@ public class ClassicSolitaireLogic : CardGamelogic
         Quaternion finalRotation = Quaternion.identity;
         StartCoroutine(blockedCard.RotateCardCoroutine(finalRotation, 0.4f, cardGameLayout.CardAnimationCurve, null, false));
         blockedCard.Interactable = false;
-        // This is the reverse of UnblockCards and keeps numberOfBlockerCards equal to the number
-        // of cards blocking this one.
-        blockedCard.numberOfBlockerCards++;
         AvailableCards.Remove(blockedCard);
     }
     /// <summary>

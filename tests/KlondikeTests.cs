@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -37,12 +38,23 @@ public class KlondikeTests
         Assert.Equal("- - - -", Line(deal, "foundations"));
         Assert.Equal("24  drawn: - (0)", Line(deal, "stock"));
         Assert.Equal("AH, f1", Line(run.Last, "arrows"));
+        Assert.DoesNotContain("Pair two cards", deal); // the pyramid's tip
+    }
+
+    [Fact]
+    public void KeepsItsDataApartFromAPausedPyramidGame()
+    {
+        string data = HostRun.NewDataPath();
+        new HostRun("click No\nclick Classic\npause", data);
+        string deal = new HostRun("click No\nclick Classic", data, 1, "klondike").Last;
+        Assert.Equal(7, HostRun.Row(deal, "column 7").Length);
+        Assert.True(File.Exists(Path.Combine(data, "Pyramid_Solitaire_Data.json")));
     }
 
     [Fact]
     public void TapsGoToAFoundationOntoACardAndAKingIntoAnEmptyColumnAndUndoTakesEachBack()
     {
-        HostRun run = Play("AH 5S 3D JC - KD u u u u u u");
+        HostRun run = Play("AH 5S 3D JC - KD u u u u u u AH 10D>JC");
         string[] s = run.Screens;
         Assert.Equal("AH - - -", Line(s[3], "foundations"));
         Assert.Equal("3S* JS* JD* 2S* 7S* 10D", Col(s[3], 7));
@@ -58,7 +70,8 @@ public class KlondikeTests
         Assert.Equal("24  drawn: - (0)", Line(s[10], "stock"));
         Assert.Equal("JC", Col(s[11], 1));
         Assert.Equal("JH* QH* 3D", Col(s[12], 3));
-        Assert.Equal(Table(s[2]), Table(run.Last));
+        Assert.Equal(Table(s[2]), Table(s[14]));
+        Assert.Equal("JC 10D", Col(run.Last, 1)); // uncovered, covered again by an undo, uncovered again: free
     }
 
     [Fact]
