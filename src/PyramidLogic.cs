@@ -627,7 +627,7 @@ public class PyramidLogic : CardGameFramework.CardGamelogic
     {
         if (GameModeManager.currentGameMode == GameModeManager.GameMode.Strategy)
         {
-            // In Zen mode the simulation is skipped when too many table cards remain.
+            // In Strategy mode the simulation is skipped when too many table cards remain.
             if (CardsOnTable.Count >= Constants.AutocompleteStrategyMax)
             {
                 return false;

@@ -840,13 +840,14 @@ namespace CardGameFramework
         }
 
         /// <summary>
-        /// Adds a click listener on every call. CallAutoCompleteCoroutine removes it after one
-        /// click, so each enable allows one run.
+        /// Sets the click listener once, however often it is called. CallAutoCompleteCoroutine
+        /// removes it after one click, so each enable allows one run.
         /// </summary>
         public void EnableAutoCompleteUI()
         {
             if (autoCompleteController != null)
             {
+                autoCompleteController.AutoCompleteButton.onClick.RemoveListener(CallAutoCompleteCoroutine);
                 autoCompleteController.AutoCompleteButton.onClick.AddListener(CallAutoCompleteCoroutine);
                 autoCompleteController.TriggerAutoCompleteButtonAnimation();
             }
