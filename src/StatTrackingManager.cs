@@ -125,13 +125,15 @@ public class StatTrackingManager : MonoBehaviour
       PlayerScore = 0;
       PlayerMoves = 0;
     }
-    else if (UIManager.Instance.currentState == UIState.GAME_WIN || UIManager.Instance.currentState == UIState.GAME_LOSE)
+    else if (UIManager.Instance.currentState == UIState.GAME_WIN || UIManager.Instance.currentState == UIState.GAME_LOSE || UIManager.Instance.currentState == UIState.GAME_RATING)
     {
       trackTime = false;
       // StopCoroutine by name only stops a coroutine started by the same name string, as at the
       // deal handler.
       StopCoroutine("StartTimer");
-      SavePlayerStats();
+      // The rating prompt comes before GAME_WIN, which saves the stats.
+      if (UIManager.Instance.currentState != UIState.GAME_RATING)
+        SavePlayerStats();
     }
   }
 
