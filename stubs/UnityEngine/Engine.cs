@@ -31,7 +31,7 @@ namespace UnityEngine
         /// <summary>While true, new GameObjects are prefabs: templates outside the scene.</summary>
         public static bool BuildingPrefabs;
         /// <summary>The simulated length of one frame in seconds.</summary>
-        public static float FrameStep = 1f / 30f;
+        const float FrameStep = 1f / 30f;
         public static int ActiveScene { get; private set; }
         public static IEnumerable<GameObject> SceneObjects { get { return sceneObjects.Where(g => !g.destroyed).ToList(); } }
         /// <summary>True while an animator state, a destruction or a scene load is pending.</summary>
@@ -105,6 +105,8 @@ namespace UnityEngine
                     b.started = true;
                     object result = Send(b, "Start");
                     if (result is IEnumerator) ((MonoBehaviour)b).StartCoroutine((IEnumerator)result);
+                    // As the engine does, each object hears OnApplicationPause(false) as it starts.
+                    if (b.isActiveAndEnabled) Send(b, "OnApplicationPause", false);
                 }
             }
         }
