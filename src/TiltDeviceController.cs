@@ -30,7 +30,9 @@ public class TiltDeviceController : MonoBehaviour
 
 	void EnableGyro(UIState newState)
 	{
-		if(newState == UIState.GAME)
+		// Reads the manager's current state: a change made inside another change's event (to GAME
+		// from SHOW_AD_BEFORE_GAME_SCREEN) reaches this handler before the outer one.
+		if(UIManager.Instance.currentState == UIState.GAME)
 		{
 			Input.gyro.enabled = true;
 		}

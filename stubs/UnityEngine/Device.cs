@@ -14,8 +14,6 @@ namespace UnityEngine
 
     public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
 
-    public enum TouchPhase { Began, Moved, Ended }
-
     public enum RuntimePlatform { Android = 11 }
 
     public enum SystemLanguage { English = 10 }
@@ -23,14 +21,14 @@ namespace UnityEngine
     public struct Touch
     {
         public Vector2 position;
-        public TouchPhase phase;
-        public int fingerId;
     }
 
     public class Gyroscope
     {
         public bool enabled;
-        public Vector3 rotationRateUnbiased;
+        Vector3 rate;
+        /// <summary>The host sets the device's rate; a disabled gyroscope reads zero.</summary>
+        public Vector3 rotationRateUnbiased { get { return enabled ? rate : Vector3.zero; } set { rate = value; } }
     }
 
     public static class Input
@@ -49,8 +47,7 @@ namespace UnityEngine
         public static int touchCount { get { return pointerDown || wasDown ? 1 : 0; } }
         public static Touch GetTouch(int index)
         {
-            TouchPhase phase = pointerDown && !wasDown ? TouchPhase.Began : !pointerDown ? TouchPhase.Ended : TouchPhase.Moved;
-            return new Touch { position = pointer, phase = phase, fingerId = 0 };
+            return new Touch { position = pointer };
         }
         public static bool GetMouseButton(int button) { return button == 0 && pointerDown; }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
