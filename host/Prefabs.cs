@@ -26,7 +26,7 @@ public static class Prefabs
                     string asset = new Card(suit, value).GetCardAsset();
                     Engine.RegisterResource("NewCards/" + asset, CardPrefab(asset, klondike ? typeof(CardBehaviour) : typeof(PyramidCardBehaviour)));
                 }
-            MainPanels();
+            MainPanels(klondike);
             SettingPanels();
             TutorialPanels();
             Prompts();
@@ -74,7 +74,7 @@ public static class Prefabs
 
     static OnExitChangeState To(UIState state, bool settings = false) { return new OnExitChangeState { state = state, ChangeSettingUIState = settings }; }
 
-    static void MainPanels()
+    static void MainPanels(bool klondike)
     {
         Panel("DarkBackground");
 
@@ -85,7 +85,7 @@ public static class Prefabs
         loadingAnimator.AddState("Loaded", "HasSaveData", 1, 1f, new GoToTutorialOnExit());
 
         HomeScreen();
-        GameScreen();
+        GameScreen(klondike);
 
         GameObject outOfMove = Panel("OutOfMoveNotif");
         OutOfMovePanelBehaviour notice = Add<OutOfMovePanelBehaviour>(outOfMove);
@@ -215,7 +215,7 @@ public static class Prefabs
         animator.AddState("OfflinePrompt", "TriggerGameScreenPrompt", null, 1.5f, new PromptAnimation { text = "Please check your internet connection" });
     }
 
-    static void GameScreen()
+    static void GameScreen(bool klondike)
     {
         GameObject game = Panel("Panel-Game Screen");
         Animator animator = game.GetComponent<Animator>();
@@ -229,9 +229,13 @@ public static class Prefabs
         foreach (string layout in new[] { "Portrait", "Landscape", "PhoneLandscapeStrategy", "TabletLandscape" })
             animator.AddState(layout + "Layout", "Trigger" + layout + "Layout", null, StateLength);
         Add<ChangeUIAnimationOnOrientationChange>(game);
-        OnChangeUIStateBehaviour perState = Add<OnChangeUIStateBehaviour>(game);
-        perState.gameObjects = new[] { Text(game.transform, "Tip", "Pair two cards that add up to 13.").gameObject };
-        perState.activeGameState = new List<UIState> { UIState.SHOW_AD_BEFORE_GAME_SCREEN, UIState.GAME };
+        if (!klondike)
+        {
+            // The pyramid's tip; the Klondike table has none.
+            OnChangeUIStateBehaviour perState = Add<OnChangeUIStateBehaviour>(game);
+            perState.gameObjects = new[] { Text(game.transform, "Tip", "Pair two cards that add up to 13.").gameObject };
+            perState.activeGameState = new List<UIState> { UIState.SHOW_AD_BEFORE_GAME_SCREEN, UIState.GAME };
+        }
         StatUI stats = Add<StatUI>(game);
         stats.score = Text(game.transform, "Score");
         stats.moves = Text(game.transform, "Moves");
