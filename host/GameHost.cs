@@ -21,7 +21,8 @@ public class GameHost
 
     public string Start()
     {
-        Application.persistentDataPath = options.DataPath;
+        // The Klondike table is another app: it keeps its data in a folder of its own.
+        Application.persistentDataPath = options.Klondike ? System.IO.Path.Combine(options.DataPath, "klondike") : options.DataPath;
         UnityEngine.Random.InitState(options.Seed);
         Screen.width = options.Landscape ? Math.Max(options.Width, options.Height) : Math.Min(options.Width, options.Height);
         Screen.height = options.Landscape ? Math.Min(options.Width, options.Height) : Math.Max(options.Width, options.Height);
