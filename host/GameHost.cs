@@ -202,6 +202,11 @@ public class GameHost
         // The topmost of that name: later canvases and panels draw over earlier ones.
         GameObject target = Printer.Clickables().LastOrDefault(g => string.Equals(g.name, name, StringComparison.OrdinalIgnoreCase));
         if (target == null) return false;
+        // Pressing a button is a touch of the screen as well: the pointer is down for a frame (off
+        // the cards), and the click comes with the release.
+        Input.SetPointer(new Vector2(-Screen.width, -Screen.height), true);
+        Step();
+        Input.SetPointer(new Vector2(-Screen.width, -Screen.height), false);
         ExecuteEvents.Click(target);
         return true;
     }

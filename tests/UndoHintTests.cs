@@ -32,7 +32,7 @@ public class UndoHintTests
     public void HintShowsAPairADrawAKingAndARefreshAndItsArrowsGoAtTheNextTouch()
     {
         HostRun run = new HostRun("click No\nclick Classic\nclick Hint\ntap 10S\ndrag AD QD\ndrag JH 2C\nclick Hint"
-            + Taps(8) + "\nclick Hint" + Taps(16) + "\nclick Hint");
+            + Taps(8) + "\nclick Hint" + Taps(16) + "\nclick Hint\nclick Undo");
         string[] s = run.Screens;
         Assert.Contains("arrows: AD, QD", s[3]);
         Assert.Contains("Hints: 4", s[3]);
@@ -43,6 +43,7 @@ public class UndoHintTests
         Assert.Contains("arrows: deck", s[33]);
         Assert.Contains("stock: 0  drawn: 10H (24)", s[33]); // the refresh was only shown
         Assert.Contains("Hints: 1", s[33]);
+        Assert.DoesNotContain("arrows:", s[34]); // pressing a button is a touch too
     }
 
     [Fact]
