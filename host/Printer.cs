@@ -137,7 +137,8 @@ public static class Printer
             string value = tmp != null ? tmp.text : text != null ? text.text : null;
             if (!string.IsNullOrEmpty(value)) texts.Add(child.name + ": " + value);
             Image image = child.GetComponent<Image>();
-            if (image != null && image.sprite != null) texts.Add(child.name + ": image " + image.sprite.name);
+            // A downloaded image has no name: its size shows instead.
+            if (image != null && image.sprite != null) texts.Add(child.name + ": image " + (image.sprite.texture != null ? image.sprite.texture.width + "x" + image.sprite.texture.height : image.sprite.name));
             MeshRenderer mesh = child.GetComponent<MeshRenderer>();
             if (mesh != null && mesh.material != null) texts.Add(child.name + ": material " + mesh.material.name);
             Collect(child, buttons, texts);

@@ -5,10 +5,13 @@
 //   POST /api.php with method=install   the install report (Storm8CrossPromoController): success
 //        when `sig` matches the posted fields, the install is then printed to the console and,
 //        if the setting InstallsFile is given, appended to that file;
+//   GET  a file of the folder files/, copied beside the app as clientvars.json is (the images the
+//        client vars name, motdImage and xpImageURL; files/blank.png is a blank placeholder);
 //   any other GET (any path, also proxy-style absolute-URI requests): 200 "OK", the reachability
 //        probe of AdController (sent here through http_proxy).
 using System.Security.Cryptography;
 using System.Text;
+using Microsoft.Extensions.FileProviders;
 
 var builder = WebApplication.CreateBuilder(args);
 if (string.IsNullOrEmpty(builder.Configuration["urls"]))
@@ -20,6 +23,9 @@ string clientVarsFile = Path.GetFullPath(app.Configuration["ClientVarsFile"]
     ?? Path.Combine(AppContext.BaseDirectory, "clientvars.json"));
 string installsFile = app.Configuration["InstallsFile"];
 object installsLock = new object();
+// The files are served before routing, so the catch-all "OK" below answers only the rest.
+app.UseStaticFiles(new StaticFileOptions { FileProvider = new PhysicalFileProvider(Path.Combine(AppContext.BaseDirectory, "files")) });
+app.UseRouting();
 
 app.MapGet("/api.php", (HttpRequest request) =>
 {

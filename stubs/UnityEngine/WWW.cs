@@ -17,7 +17,7 @@ namespace UnityEngine
         public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
     }
 
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(10) };
         readonly Task<HttpResponseMessage> request;
@@ -61,15 +61,18 @@ namespace UnityEngine
         public override bool keepWaiting { get { Complete(); return false; } }
         public string error { get { Complete(); return failure; } }
         public string text { get { Complete(); return body == null ? "" : System.Text.Encoding.UTF8.GetString(body); } }
-        public byte[] bytes { get { Complete(); return body; } }
 
         public void LoadImageIntoTexture(Texture2D texture)
         {
             Complete();
             texture.data = body;
+            // A PNG's header chunk, just after its 8-byte signature, holds its width and height.
+            if (body != null && body.Length >= 24 && body[1] == 'P' && body[2] == 'N' && body[3] == 'G')
+            {
+                texture.width = System.Buffers.Binary.BinaryPrimitives.ReadInt32BigEndian(body.AsSpan(16));
+                texture.height = System.Buffers.Binary.BinaryPrimitives.ReadInt32BigEndian(body.AsSpan(20));
+            }
         }
-
-        public void Dispose() { }
 
         /// <summary>URL escaping as the engine does it: spaces as '+', other reserved bytes as %xx.</summary>
         public static string EscapeURL(string s)
