@@ -11,14 +11,14 @@ public class MediaPlayerCtrl : MonoBehaviour
 {
     public delegate void VideoEnd();
     public VideoEnd OnEnd;
-    public float videoLength = 2;
+    const float VideoLength = 2;
     float played;
     bool ended;
 
     void Update()
     {
         played += Time.deltaTime;
-        if (ended || played < videoLength) return;
+        if (ended || played < VideoLength) return;
         ended = true;
         Console.WriteLine("video: ended");
         if (OnEnd != null) OnEnd();

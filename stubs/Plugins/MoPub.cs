@@ -66,18 +66,14 @@ public static class MoPub
         Engine.Post(() =>
         {
             if (MoPubManager.onRewardedVideoReceivedRewardEvent != null)
-                MoPubManager.onRewardedVideoReceivedRewardEvent(new MoPubManager.RewardedVideoData { adUnitId = adUnitId, currencyType = "reward", amount = 1 });
+                MoPubManager.onRewardedVideoReceivedRewardEvent(new MoPubManager.RewardedVideoData());
         });
     }
 }
 
 public static class MoPubManager
 {
-    public class RewardedVideoData
-    {
-        public string adUnitId, currencyType;
-        public float amount;
-    }
+    public class RewardedVideoData { }
 
     public static Action onInterstitialLoadedEvent, onInterstitialDismissedEvent, onInterstitialExpiredEvent;
     public static Action<string> onRewardedVideoLoadedEvent;

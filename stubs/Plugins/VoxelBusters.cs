@@ -47,7 +47,7 @@ namespace VoxelBusters.NativePlugins
 
     public enum eBillingTransactionState { PURCHASED, FAILED, RESTORED }
 
-    public enum eBillingTransactionVerificationState { NOT_CHECKED, SUCCESS, FAILED }
+    public enum eBillingTransactionVerificationState { SUCCESS, FAILED }
 
     public class BillingTransaction
     {
@@ -113,7 +113,7 @@ namespace VoxelBusters.NativePlugins
         }
     }
 
-    public enum eLeaderboardTimeScope { TODAY, WEEK, ALL_TIME }
+    public enum eLeaderboardTimeScope { ALL_TIME }
 
     public class Achievement
     {
@@ -125,7 +125,6 @@ namespace VoxelBusters.NativePlugins
 
     public class Leaderboard
     {
-        public string GlobalIdentifier;
         public int MaxResults;
     }
 
@@ -169,7 +168,7 @@ namespace VoxelBusters.NativePlugins
             Engine.Post(() => onCompletion(true, null));
         }
 
-        public Leaderboard CreateLeaderboardWithGlobalID(string globalID) { return new Leaderboard { GlobalIdentifier = globalID }; }
+        public Leaderboard CreateLeaderboardWithGlobalID(string globalID) { return new Leaderboard(); }
 
         public void ReportScoreWithGlobalID(string globalID, long score, Action<bool, string> onCompletion)
         {
@@ -213,20 +212,20 @@ namespace VoxelBusters.NativePlugins
 
     public class NotificationService
     {
-        public readonly List<CrossPlatformNotification> Scheduled = new List<CrossPlatformNotification>();
+        readonly List<CrossPlatformNotification> scheduled = new List<CrossPlatformNotification>();
 
         public void RegisterNotificationTypes(NotificationType types) { }
 
         public string ScheduleLocalNotification(CrossPlatformNotification notification)
         {
-            Scheduled.Add(notification);
+            scheduled.Add(notification);
             Console.WriteLine(string.Format("notification: scheduled \"{0}\" at {1:yyyy-MM-dd HH:mm:ss} every {2}", notification.AlertBody, notification.FireDate, notification.RepeatInterval));
-            return Scheduled.Count.ToString();
+            return scheduled.Count.ToString();
         }
 
         public void CancelAllLocalNotification()
         {
-            Scheduled.Clear();
+            scheduled.Clear();
             Console.WriteLine("notification: all cancelled");
         }
     }

@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60;
+        const float FieldOfView = 60;
         public float farClipPlane = 1000;
 
         public static Camera main
@@ -22,7 +22,7 @@ namespace UnityEngine
         }
 
         public float aspect { get { return (float)Screen.width / Screen.height; } }
-        float HalfHeight(float z) { return z * (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2); }
+        float HalfHeight(float z) { return z * (float)Math.Tan(FieldOfView * Mathf.Deg2Rad / 2); }
 
         public Vector3 ViewportToWorldPoint(Vector3 v)
         {
@@ -82,12 +82,11 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center = Vector3.zero;
         public Vector3 size = Vector3.one;
 
         internal override bool Raycast(Vector3 origin, Vector3 direction, out float distance)
         {
-            Vector3 o = transform.InverseTransformPoint(origin) - center;
+            Vector3 o = transform.InverseTransformPoint(origin);
             Vector3 dir = transform.InverseTransformPoint(origin + direction) - transform.InverseTransformPoint(origin);
             float tMin = float.MinValue, tMax = float.MaxValue;
             float[] os = { o.x, o.y, o.z }, ds = { dir.x, dir.y, dir.z }, half = { size.x / 2, size.y / 2, size.z / 2 };
@@ -111,7 +110,6 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        public float length = 0.5f;
         public AudioClip(string name) { this.name = name; }
     }
 
@@ -119,6 +117,7 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public float volume = 1;
+        const float ClipLength = 0.5f;
         float playingUntil = -1;
         public bool isPlaying { get { return Time.time < playingUntil; } }
 
@@ -126,7 +125,7 @@ namespace UnityEngine
         {
             if (clip == null) return;
             Console.WriteLine("sound: " + clip.name);
-            playingUntil = Math.Max(playingUntil, Time.time + clip.length);
+            playingUntil = Math.Max(playingUntil, Time.time + ClipLength);
         }
     }
 
@@ -141,7 +140,6 @@ namespace UnityEngine
         /// <summary>Host-side: the systems played since the host last read them.</summary>
         public static readonly List<string> Played = new List<string>();
         public void Play() { playingUntil = Time.time + duration; Played.Add(name); }
-        public void Stop() { playingUntil = -1; }
     }
 
     public class Texture2D : Object

@@ -15,8 +15,7 @@ namespace UnityEngine
 
         internal void CopyLocal(Transform t) { localPosition = t.localPosition; localRotation = t.localRotation; localScale = t.localScale; }
 
-        public Transform parent { get { return parentRaw; } set { SetParent(value, true); } }
-        public Transform root { get { Transform t = this; while (t.parentRaw != null) t = t.parentRaw; return t; } }
+        public Transform parent { get { return parentRaw; } }
         public Transform GetChild(int index) { return children[index]; }
         public Transform Find(string n) { return children.Find(c => c.gameObject.name == n); }
         public Transform FindChild(string n) { return Find(n); }
@@ -33,7 +32,7 @@ namespace UnityEngine
             set { localRotation = parentRaw == null ? value : Quaternion.Inverse(parentRaw.rotation) * value; }
         }
         public Vector3 lossyScale { get { return parentRaw == null ? localScale : Vector3.Scale(parentRaw.lossyScale, localScale); } }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
