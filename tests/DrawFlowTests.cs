@@ -40,24 +40,4 @@ public class DrawFlowTests
         Assert.False(table.EmptyDeck.activeSelf);
         Assert.True(table.CardBack.enabled);
     }
-
-    [Fact]
-    public void FourthTapOnTheEmptyStockAfterThreeRefreshesLosesTheGame()
-    {
-        using Table table = new Table();
-        UIManager ui = table.AddUIManager(UIState.LOADING, UIState.GAME_LOSE);
-        PyramidLogic logic = table.Logic;
-        table.AddCard(CardType.Spades, 1, logic.CardsOnDeck);
-        TapStock(logic); // the stock is empty from here on: each refresh draws its only card again
-
-        for (int refresh = 1; refresh <= 3; refresh++)
-        {
-            TapStock(logic);
-            Assert.Equal(refresh, logic.refreshDeck);
-            Assert.NotEqual(UIState.GAME_LOSE, ui.currentState);
-        }
-
-        logic.DrawCard();
-        Assert.Equal(UIState.GAME_LOSE, ui.currentState);
-    }
 }

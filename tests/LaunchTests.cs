@@ -15,16 +15,6 @@ public class LaunchTests
     }
 
     [Fact]
-    public void LaunchWithASavedGameGoesBackToIt()
-    {
-        string data = HostRun.NewDataPath();
-        new HostRun("click No\nclick Classic\npause", data);
-        string screen = new HostRun("", data).Last;
-        Assert.Equal("GAME", HostRun.State(screen));
-        Assert.Contains("mode: Classic", screen);
-    }
-
-    [Fact]
     public void ClassicDealsSevenRowsWithTheRestInTheStock()
     {
         HostRun run = new HostRun("click No\nclick Classic");

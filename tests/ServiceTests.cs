@@ -114,7 +114,7 @@ public class ServiceJobTests
 {
     internal static readonly string[] Lose = Enumerable.Repeat("tap deck", 130).ToArray();
     static readonly string LoseScript = string.Join("\n", Lose) + "\n";
-    static readonly string[] Promo = { "xpStartDate=2020-01-01", "xpName=Other", "xpStoreURL=http://store.example/", "xpImageURL=http://img.example/xp.png" };
+    static readonly string[] Promo = { "xpStartDate=2020-01-01", "xpName=Other", "xpStoreURL=http://store.example/", "xpImageURL=http://img.example/blank.png" };
 
     static string Loss(HostRun run) { return run.Screens.First(s => HostRun.State(s) == "GAME_LOSE"); }
 
@@ -137,13 +137,14 @@ public class ServiceJobTests
     public void AdsShowByTheServerChancesAndVideosRefill()
     {
         using ServerStandIn server = new ServerStandIn(null, "OnNewGameFullScreenAdChance=100", "TotalHints=1", "TotalUndo=1", "GainHintsPerAd=4", "GainUndoPerAd=6");
-        HostRun run = new HostRun("click No\nclick Classic\nrotate landscape\nclick Hint\nclick Hint\nclick Watch\ntap deck\nclick Undo\ntap deck\nclick Undo\nclick Watch\n"
+        HostRun run = new HostRun("click No\nclick Classic\npause\nresume\nrotate landscape\nclick Hint\nclick Hint\nclick Watch\ntap deck\nclick Undo\ntap deck\nclick Undo\nclick Watch\n"
             + LoseScript + "click Home\nclick Classic", server: server.Url);
         Assert.Contains("ad: banner PHONE_BANNER_AD_UNIT_ID at BottomCenter", run.Screens[2]);
         Assert.DoesNotContain("ad: interstitial", run.Screens[2]);
-        Assert.Contains("ad: banner destroyed\nad: banner PHONE_BANNER_AD_UNIT_ID", run.Screens[3]);
-        Assert.Contains("Hints: 4", run.Screens[6]);
-        Assert.Contains("Undos: 6", run.Screens[11]);
+        Assert.DoesNotContain("ad: interstitial", run.Screens[4]); // a short pause and resume
+        Assert.Contains("ad: banner destroyed\nad: banner PHONE_BANNER_AD_UNIT_ID", run.Screens[5]);
+        Assert.Contains("Hints: 4", run.Screens[8]);
+        Assert.Contains("Undos: 6", run.Screens[13]);
         Assert.Contains("ad: interstitial PHONE_FULLSCREEN_AD_UNIT_ID", Loss(run));
         Assert.Contains("ad: interstitial PHONE_FULLSCREEN_AD_UNIT_ID", run.Last);
     }
@@ -179,9 +180,9 @@ public class ServiceJobTests
     {
         string data = HostRun.NewDataPath();
         using ServerStandIn server = new ServerStandIn(null, Promo.Concat(new[] { "TotalHints=3", "TotalUndo=2", "messageOfTheDay=Hi", "motdTimestamp=1",
-            "motdImage=http://img.example/motd.png", "motdURL=http://news.example/" }).ToArray());
+            "motdImage=http://img.example/blank.png", "motdURL=http://news.example/" }).ToArray());
         HostRun first = new HostRun("click No\nclick Open\nclick Classic", data, server: server.Url);
-        Assert.Contains("Get App\n  Promo Image: image \n  App Name: Other\n[MotDPrompt(Clone)]\n  buttons: OK, Open, Close\n  Message: Hi\n  Image: image", first.Screens[1]);
+        Assert.Contains("Get App\n  Promo Image: image 64x32\n  App Name: Other\n[MotDPrompt(Clone)]\n  buttons: OK, Open, Close\n  Message: Hi\n  Image: image 64x32", first.Screens[1]); // the stand-in's blank PNG
         Assert.Contains("open url: http://news.example/", first.Screens[2]);
         Assert.Contains("Undos: 2\n  Hints: 3", first.Last);
 

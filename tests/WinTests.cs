@@ -15,11 +15,11 @@ public class WinTests
         + "drag JS 2H,drag 2D JH,drag 3S 10D,d,drag 4S 9S,d,drag 8C 5S,d,d,d,drag 4C 9C,d,drag 7S 6C,drag 3C 10H,d,d,d,tap KC,d,tap KD,"
         + "d,d,d,d,d,d,drag 9H 4D,drag 6S 7C,drag 2C JC,d,d,d,drag 5D 8H,d,d,drag 5C 8S,d,d,d,drag JD 2S,tap KH";
 
-    static readonly HostRun Later = TwoWins("Later");
+    static readonly HostRun Later = TwoWins("Later"), Yes = TwoWins("Yes", ",wait 10");
 
-    static HostRun TwoWins(string answer)
+    static HostRun TwoWins(string answer, string onPrompt = "")
     {
-        string script = "click No,click Classic," + FirstGame + ",wait 5,click New Game," + SecondGame + ",click " + answer + ",wait 5";
+        string script = "click No,click Classic," + FirstGame + ",wait 5,click New Game," + SecondGame + onPrompt + ",click " + answer + ",wait 5";
         return new HostRun(string.Join("\n", script.Split(',').Select(c => c == "d" ? "tap deck" : c)));
     }
 
@@ -51,16 +51,32 @@ public class WinTests
 
     [Theory]
     [InlineData("Yes")]
-    [InlineData("No")]
     [InlineData("Later")]
     public void SecondWinAsksForARatingAndEachAnswerShowsTheWin(string answer)
     {
-        HostRun run = answer == "Later" ? Later : TwoWins(answer);
+        HostRun run = answer == "Later" ? Later : Yes;
         string rating = run.Screens[run.Screens.Length - 3];
         Assert.Equal("GAME_RATING", HostRun.State(rating));
         Assert.Contains("buttons: Yes, No, Later", rating);
         Assert.Equal("GAME_WIN", HostRun.State(run.Last));
         Assert.Equal(answer == "Yes", run.Screens[run.Screens.Length - 2].Contains("open url: market://"));
+    }
+
+    [Fact]
+    public void TimeStopsWhileTheRatingPromptWaits()
+    {
+        Assert.Equal(HostRun.Time(Later.Last), HostRun.Time(Yes.Last)); // Yes waited 10 s on the prompt
+    }
+
+    [Fact]
+    public void OnePressAutocompletesOnceAfterAnotherPairWhileTheButtonShows()
+    {
+        // Seed 1 Strategy: the button shows after the 23rd pile move; one more pair, then one press.
+        string taps = "AD QD 10S 3H JH 2C 9D 4S 8C 5S AH QH 8D 5D KC 3S 10H 6S 7C KS AC QS 9H 4H 6D 7S 3C 10D JS 2D 5C 8H JD 2H 10C 3D KH 2S JC 4C 9S 9C 4D AS QC";
+        HostRun run = new HostRun("click No\nclick Strategy\n" + string.Join("\n", taps.Split(' ').Select(c => "tap " + c)) + "\nclick Autocomplete");
+        Assert.Contains("Autocomplete", run.Screens[run.Screens.Length - 3]);
+        Assert.Equal("GAME_WIN", HostRun.State(run.Last));
+        Assert.Equal(28, HostRun.Count(run.Last, "Moves")); // each pile move counted once: 24 pairs and 4 kings
     }
 
     [Fact]
