@@ -119,13 +119,12 @@ namespace UnityEngine
     public static class Application
     {
         static string dataPath;
-        /// <summary>The data folder: the host's option, else the UNITY_PERSISTENT_DATA_PATH variable,
-        /// else ./data.</summary>
+        /// <summary>The data folder: the host's --data option, else ./data.</summary>
         public static string persistentDataPath
         {
             get
             {
-                if (dataPath == null) dataPath = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH") ?? Path.GetFullPath("data");
+                if (dataPath == null) dataPath = Path.GetFullPath("data");
                 Directory.CreateDirectory(dataPath);
                 return dataPath;
             }
