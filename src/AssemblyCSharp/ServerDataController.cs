@@ -330,12 +330,20 @@ public class ServerDataController : MonoBehaviour
 			yield return request;
 		}
 
-		// readComplete is only set on success, but serverResponse is replaced even when the status
-		// is not "success", so internalVars then reads that reply.
-		serverResponse = JsonConvert.DeserializeObject<RealResponseFormat>(request.text);
-		Debug.Log(serverResponse.status);
-		if (serverResponse.status == "success")
+		// Only a success reply replaces serverResponse; an error, empty or unreadable reply keeps
+		// the last one, and the next refresh can still run.
+		RealResponseFormat response = null;
+		try
 		{
+			response = JsonConvert.DeserializeObject<RealResponseFormat>(request.text);
+		}
+		catch (JsonException e)
+		{
+			Debug.LogError("Unreadable server reply: " + e.Message);
+		}
+		if (response != null && response.status == "success")
+		{
+			serverResponse = response;
 			Debug.Log(string.Format("Woot! Data received."));
 			readComplete = true;
 		}
@@ -442,7 +450,7 @@ public class ServerDataController : MonoBehaviour
 			else
 				serverVersionSections[i] = 0;
 
-		int serverValue = serverVersionSections[0] * 1000 + serverVersionSections[1] * 100 + serverVersionSections[2];
+		int serverValue = serverVersionSections[0] * 1000000 + serverVersionSections[1] * 1000 + serverVersionSections[2];
 
 		string[] clientVersion = Constants.CURRENT_VERSION.Split('.');
 		int[] clientVersionSections = new int[3];
@@ -452,7 +460,7 @@ public class ServerDataController : MonoBehaviour
 			else
 				clientVersionSections[i] = 0;
 
-		int clientValue = clientVersionSections[0] * 1000 + clientVersionSections[1] * 100 + clientVersionSections[2];
+		int clientValue = clientVersionSections[0] * 1000000 + clientVersionSections[1] * 1000 + clientVersionSections[2];
 		return serverValue > clientValue;
 	}
 
@@ -469,7 +477,7 @@ public class ServerDataController : MonoBehaviour
 			else
 				serverVersionSections[i] = 0;
 
-		int serverValue = serverVersionSections[0] * 1000 + serverVersionSections[1] * 100 + serverVersionSections[2];
+		int serverValue = serverVersionSections[0] * 1000000 + serverVersionSections[1] * 1000 + serverVersionSections[2];
 
 		string[] clientVersion = Constants.CURRENT_VERSION.Split('.');
 		int[] clientVersionSections = new int[3];
@@ -479,7 +487,7 @@ public class ServerDataController : MonoBehaviour
 			else
 				clientVersionSections[i] = 0;
 
-		int clientValue = clientVersionSections[0] * 1000 + clientVersionSections[1] * 100 + clientVersionSections[2];
+		int clientValue = clientVersionSections[0] * 1000000 + clientVersionSections[1] * 1000 + clientVersionSections[2];
 
 		return serverValue > clientValue;
 	}
