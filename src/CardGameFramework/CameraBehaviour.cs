@@ -10,6 +10,8 @@ namespace CardGameFramework
 
 		public float shakeDuration;
 		public Vector2 ShakeRange;
+		Vector3 initPos;
+		int runningShakes;
 
 		void OnEnable ()
 		{
@@ -36,8 +38,8 @@ namespace CardGameFramework
 		}
 
 		/// <summary>
-		/// Offsets accumulate each frame from the previous position, then the start position is
-		/// restored; overlapping shakes can restore a shaken position.
+		/// Offsets accumulate each frame from the previous position; the last of overlapping shakes
+		/// restores the position from before the first.
 		/// </summary>
 		IEnumerator StartShakeEffect ()
 		{
@@ -45,7 +47,8 @@ namespace CardGameFramework
 			float dif = Time.time - startTime;
 
 
-			Vector3 initPos = transform.position;
+			if (runningShakes++ == 0)
+				initPos = transform.position;
 
 			while (dif <= shakeDuration)
 			{
@@ -55,6 +58,7 @@ namespace CardGameFramework
 				dif = Time.time - startTime; 
 				yield return null;
 			}
+			if (--runningShakes == 0)
 				transform.position = initPos;
 		}
 

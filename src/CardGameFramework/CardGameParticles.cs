@@ -37,6 +37,8 @@ namespace CardGameFramework
         {
             particleOnPile.transform.position = shownPos;
             particleOnPile.Play();
+            if (callback != null)
+                callback();
         }
 
         /// <summary>

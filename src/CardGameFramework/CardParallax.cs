@@ -43,14 +43,14 @@ namespace CardGameFramework
                 gameLogic = FindObjectOfType<CardGamelogic>();
             }
 
-            // Subscribed in Start but removed in OnDisable, so re-enabling an object does not
-            // subscribe it again.
+            // Subscribed in Start and removed in OnDestroy, so a disabled and re-enabled part still
+            // follows the tilt.
             TiltDeviceController.OnTiltLeftRight += OnTiltLeftRight;
             TiltDeviceController.OnNonTilt += ResetPosition;
             CardGamelogic.FinishDealCardsEvent += CalculateOffsetBaseOnScreenPort;
         }
 
-        private void OnDisable()
+        private void OnDestroy()
         {
             TiltDeviceController.OnTiltLeftRight -= OnTiltLeftRight;
             TiltDeviceController.OnNonTilt -= ResetPosition;

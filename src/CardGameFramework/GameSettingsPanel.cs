@@ -19,8 +19,8 @@ namespace CardGameFramework
         public GameObject SoundSettingOffUI;
 
         /// <summary>
-        /// Listeners are added on every enable and never removed, so reopening the panel adds them
-        /// again.
+        /// Listeners are added on every enable and removed in OnDisable, so reopening the panel
+        /// keeps one of each.
         /// </summary>
         public void OnEnable() 
 		{
@@ -32,6 +32,13 @@ namespace CardGameFramework
             handSettingToggle.isOn = GameSettings.RightHandLayout;
             NotificationSettingToggle.isOn = GameSettings.NotificationOn;
             SoundSettingToggle.isOn = GameSettings.SoundOn;
+        }
+
+        void OnDisable()
+        {
+            handSettingToggle.onValueChanged.RemoveListener(ToggleHandSetting);
+            NotificationSettingToggle.onValueChanged.RemoveListener(ToggleNotificationSetting);
+            SoundSettingToggle.onValueChanged.RemoveListener(ToggleSoundSetting);
         }
 
         void SetButtonState(GameObject onUI, GameObject offUI, bool isOn) {

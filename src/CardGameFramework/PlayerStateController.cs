@@ -84,6 +84,7 @@ namespace CardGameFramework
         #region Save Game Data
         /// <summary>
         /// Check if there's a game state data saved before. If one exists, load it, delete the file and return true.
+        /// A file that can't be read (e.g. cut short while writing) is deleted too, and counts as none.
         /// </summary>
         /// <returns>YES if there is, NO if there is not</returns>
         private static bool CheckSaveData()
@@ -93,10 +94,17 @@ namespace CardGameFramework
             if (System.IO.File.Exists(writePath))
             {
                 string json = System.IO.File.ReadAllText(writePath);
-                DeserializeJsonData(json);
+                try
+                {
+                    DeserializeJsonData(json);
+                    hasFieldData = true;
+                }
+                catch (System.Exception e)
+                {
+                    Debug.LogError("Saved data can't be read: " + e.Message);
+                }
                 Debug.Log("delete file: " + writePath);
                 System.IO.File.Delete(writePath);
-                hasFieldData = true;
             }
 
             return hasFieldData;

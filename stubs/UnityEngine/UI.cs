@@ -48,6 +48,7 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { runtime.Add(call); }
+        public void RemoveListener(UnityAction<T0> call) { runtime.RemoveAll(d => d.Equals(call)); }
         public void Invoke(T0 arg0) { Call(arg0); }
     }
 }
