@@ -252,7 +252,9 @@ public class AdController : MonoBehaviour
                 {
                     hasInternet = true;
                     Debug.Log("has internet");
+                    e.Result.Close();
                 }
+                webClient.Dispose();
                 isChecking = false;
             }
             
@@ -281,7 +283,9 @@ public class AdController : MonoBehaviour
         shownUndoButtonAd = adForUndo;
         Debug.Log("Show Video Reward");
         MoPub.showRewardedVideo(rewardVideoID);
-        // The next video is requested straight away, so one is loading for the following use.
+        // The shown video is used up; the next is requested straight away, so one is loading for
+        // the following use, and until it loads the not-ready event is raised.
+        rewardedVideoReady = false;
         RequestVideoReward();
     }
 
@@ -339,15 +343,15 @@ public class AdController : MonoBehaviour
             return;
         if (newState == UIState.GAME_LOSE)
         {
+            // The banner goes away before the roll, so it is gone even when no interstitial shows.
+            EnableAd(false);
+            MoPub.destroyBanner();
             if (!isInterstitialAdReady)
             {
                 Debug.Log("Interstitial Ad is not ready");
                 return;
             }
 
-            // The banner goes away before the roll, so it is gone even when no interstitial shows.
-            EnableAd(false);
-            MoPub.destroyBanner();
             if (ChanceToShowAd(ServerDataController.Instance.OnLostFullScreenAdChance))
             {
                 MoPub.showInterstitialAd(interstitialID);
@@ -356,13 +360,13 @@ public class AdController : MonoBehaviour
         }
         else if (newState == UIState.GAME_WIN)
         {
+            EnableAd(false);
+            MoPub.destroyBanner();
             if (!isInterstitialAdReady)
             {
                 Debug.Log("Interstitial Ad is not ready");
                 return;
             }
-            EnableAd(false);
-            MoPub.destroyBanner();
             if (ChanceToShowAd(ServerDataController.Instance.OnWinFullScreenAdChance))
             {
                 MoPub.showInterstitialAd(interstitialID);
@@ -447,10 +451,10 @@ public class AdController : MonoBehaviour
             //Show ad when player enter the game from background mode
             if(UIManager.Instance.currentState == UIState.HOME)
                 return;
-            // Minutes is only the minutes component. A notification 30 seconds ahead gives 0 and
+            // Whole minutes, truncated toward zero. A notification 30 seconds ahead gives 0 and
             // returns, so the ad needs one at least a full minute away.
             TimeSpan timeOffset2 = DateTime.Now.Subtract(LocalNotificationController.nextLocalNotifSchedule);
-            if (timeOffset2.Minutes >= 0)
+            if ((int)timeOffset2.TotalMinutes >= 0)
                 return;
             
             if (timeOffset.TotalMinutes > ServerDataController.Instance.PauseMinutesToShowAd)

@@ -76,6 +76,7 @@ public static class AnimationHashID
 		TapCardTrigger = Animator.StringToHash("TapCardTrigger");
 		DragCardTrigger = Animator.StringToHash("DragCardTrigger");
 		ScoreTrigger = Animator.StringToHash("ScoreTrigger");
+		GodRayTrigger = Animator.StringToHash("GodRayTrigger");
 		TriggerLandscapeLayout = Animator.StringToHash("TriggerLandscapeLayout");
 		TriggerTabletLandscapeLayout = Animator.StringToHash("TriggerTabletLandscapeLayout");
 		TriggerPortraitLayout = Animator.StringToHash("TriggerPortraitLayout");

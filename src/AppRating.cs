@@ -27,11 +27,17 @@ public class AppRating : MonoBehaviour {
 	}
 	void OnEnable()
 	{
-		// Listeners are added on every enable and never removed here, so they pile up if the panel
-		// is re-enabled.
+		// Listeners are added on every enable and removed in OnDisable, so they never pile up.
 		YesButton.onClick.AddListener(OnPressYesButton);
 		NoButton.onClick.AddListener(OnPressNoButton);
 		LaterButton.onClick.AddListener(OnPressLaterButton);
+	}
+
+	void OnDisable()
+	{
+		YesButton.onClick.RemoveListener(OnPressYesButton);
+		NoButton.onClick.RemoveListener(OnPressNoButton);
+		LaterButton.onClick.RemoveListener(OnPressLaterButton);
 	}
 
 	private void OnPressYesButton() {

@@ -16,7 +16,7 @@ public class AutoCompleteController : MonoBehaviour
     //event to tell UI the current state of autocomplete
     public static event Action<bool> OnAutoCompleteUIChangeState;
 
-    private void Start()
+    private void OnEnable()
     {
         CardGamelogic.autoCompleteController = this;
         CardGamelogic.RestartGameEvent += CardGamelogic_DisableAutocomplete;
@@ -58,6 +58,7 @@ public class AutoCompleteController : MonoBehaviour
         {
             animator.SetTrigger(AnimationHashID.TriggerAutoCompleteOff);
             isAutoCompleteOn = false;
+            CardGamelogic.DrawCardEvent -= CardGamelogic_DisableAutocomplete;
 
             // Drops every click listener, including ones other scripts registered while
             // auto-complete was on.
@@ -77,8 +78,8 @@ public class AutoCompleteController : MonoBehaviour
             return;
 
         // Subscribed only while auto-complete is on, so drawing a card turns it off; the handler
-        // is removed again in OnDisable, and the early return above keeps it from being added
-        // twice.
+        // is removed again when it turns off or in OnDisable, and the early return above keeps it
+        // from being added twice.
         CardGamelogic.DrawCardEvent += CardGamelogic_DisableAutocomplete;
         isAutoCompleteOn = true;
 

@@ -1597,6 +1597,8 @@ public class ClassicSolitaireLogic : CardGamelogic
         }
         for (int i = CardsOnTable.Count - 1; i >= 0; i--)
         {
+            //Only face-up cards can be moved; face-down ones stay blocked
+            CardsOnTable[i].Interactable = CardsOnTable[i].numberOfBlockerCards == 0;
             if (CardsOnTable[i].numberOfBlockerCards == 0)//Card that are not blocked, add to available card 
             {
                 //Number of cards is not blocked. Its free to move
@@ -1628,7 +1630,6 @@ public class ClassicSolitaireLogic : CardGamelogic
                 CardsOnTable[i].parentCard = aboveCard;
                 aboveCard.childCard = CardsOnTable[i];
             }
-            CardsOnTable[i].Interactable = true;
         }
         SortAvailableCardsList();
     }

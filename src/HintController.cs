@@ -75,6 +75,10 @@ public class HintController : MonoBehaviour
 
 	void OnDisable()
     {
+		for (int i = 0; i < HintButtons.Length; i++)
+		{
+			HintButtons[i].onClick.RemoveListener(ShowHint);
+		}
 		PyramidTutorialLogic.hintController = null;
 		CardGamelogic.IncreasementHintCounterEvent -= CardGamelogic_IncreasementHintCounterEvent;
 		IAPController.OnFinishPurchasedRemoveAd -= IAPController_OnFinishPurchasedRemoveAd;

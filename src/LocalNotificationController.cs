@@ -69,6 +69,11 @@ public class LocalNotificationController : MonoBehaviour
     GameSettings.OnNotificationSettingChange-= GameSettings_OnNotificationSettingChange;
   }
 
+  void OnDestroy ()
+  {
+    UIManager.OnChangeUIStateEvent -= UIManager_OnChangeUIStateEvent;
+  }
+
   /// <summary>
   /// Cancels every pending local notification before rescheduling, so at most one scheduled
   /// notification exists from this code.

@@ -40,6 +40,7 @@ public class MainMenuXPBehaviour : MonoBehaviour
     // size.
     texture = new Texture2D(2, 2);
     www.LoadImageIntoTexture(texture);
+    www.Dispose();
 
     image.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(.5f, .5f));
     // The image is shown only once loading has finished.

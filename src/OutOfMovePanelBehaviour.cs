@@ -30,6 +30,7 @@ public class OutOfMovePanelBehaviour : MonoBehaviour
 
     private void OnDisable()
     {
+        OkButton.onClick.RemoveListener(DisableOutOfMoveUI);
         if (GameModeManager.currentGameMode == GameModeManager.GameMode.Classic)
         {
             CardGamelogic.CardMovedToPileEvent -= CheckValidMove;

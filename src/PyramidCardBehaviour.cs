@@ -151,12 +151,11 @@ public class PyramidCardBehaviour : CardBehaviour
 
 	/// <summary>
 	/// The glow toggles every quarter second after a half-second wait, until StopBlink clears the
-	/// flag.
+	/// flag, also during the wait.
 	/// </summary>
 	IEnumerator Blink()
 	{
 		yield return new WaitForSeconds(0.5f);
-    blink = true;
 		while (blink)
 		{
 			GlowObject.SetActive(!GlowObject.activeSelf);
@@ -166,6 +165,7 @@ public class PyramidCardBehaviour : CardBehaviour
 
 	public void StartBlink ()
 	{
+    blink = true;
 		StartCoroutine(Blink());
 	}
 	

@@ -503,8 +503,9 @@ public class PyramidLogic : CardGameFramework.CardGamelogic
                 }, 2));
 
 
-            // The loop ends when the first of the two particle effects finishes.
-            while (!card1Finish && !card2Finish)
+            // The loop ends when both particle effects have finished, so no late callback sets a
+            // flag after the reset below.
+            while (!card1Finish || !card2Finish)
             {
                 yield return null;
             }

@@ -25,6 +25,9 @@ public class RewardedVideoPanel : MonoBehaviour {
     {
         HintController.OnOutOfHintPress -= ShowHintPrompt;
         UndoController.OnOutOfUndoPress -= ShowUndoPrompt;
+        okButton.onClick.RemoveListener(OnClickOkButton);
+        cancelButton.onClick.RemoveListener(OnClickCancelButton);
+        removeAdsButton.onClick.RemoveListener(OnClickCancelButton);
     }
 
     void OnClickOkButton()

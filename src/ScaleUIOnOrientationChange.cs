@@ -9,8 +9,8 @@ public class ScaleUIOnOrientationChange : MonoBehaviour
 	{
 		OrientationController.OnChangeOrientation += ScaleUI;
 
-		// The scale at enable time is taken as the portrait scale, so enabling while in landscape
-		// would store the landscape scale as the portrait one.
+		// The scale at enable time is taken as the portrait scale; OnDisable puts it back, so an
+		// object disabled in landscape does not come back with the landscape scale as its portrait one.
 		ScaleOnPortrait = this.transform.localScale;
 		ScaleUI(OrientationController.CurrentScreenOrientation);
 	}
@@ -18,6 +18,7 @@ public class ScaleUIOnOrientationChange : MonoBehaviour
 	void OnDisable()
 	{
 		OrientationController.OnChangeOrientation -= ScaleUI;
+		this.transform.localScale = ScaleOnPortrait;
 	}
 
 	void ScaleUI(ScreenOrientation newOrientation)

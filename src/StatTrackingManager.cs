@@ -148,6 +148,7 @@ public class StatTrackingManager : MonoBehaviour
     CardGamelogic.DrawCardEvent -= CardGamelogic_DrawCardEvent;
     HintController.OnHintButtonPress -= HandleHintEvent;
     UndoController.OnPressUndoEvent -= HandleUndoEvent;
+    UIManager.OnChangeUIStateEvent -= UIManager_OnChangeUIStateEvent;
   }
 
   void CardGamelogic_FinishDealCardsEvent(CardGamelogic obj)
@@ -163,6 +164,8 @@ public class StatTrackingManager : MonoBehaviour
       numberOfDrawCard = PlayerStateController.m_CardGameData.NumberOfDrawCard;
       PreviousMovePoints = PlayerStateController.m_CardGameData.PreviousMovePoints;
     }
+    // One timer only: one left waiting from the last deal would count each second twice.
+    StopCoroutine("StartTimer");
     StartCoroutine("StartTimer");
   }
 

@@ -70,9 +70,9 @@ public class Storm8CrossPromoController : MonoBehaviour {
     Debug.Log("Mac: " + mac);
     Debug.Log("AdvertisingId: " + advertisingId);
 
-    // Only the Android form is sent, on every platform.
-    WWWForm form = GetAndroidWWWFormStorm8XP();
-    WWW postRequest = new WWW("http://promo.example/api.php", form);
+    // iOS sends its own ids; every other platform sends the Android form.
+    WWWForm form = Application.platform == RuntimePlatform.IPhonePlayer ? GetiOSWWWFormStorm8XP() : GetAndroidWWWFormStorm8XP();
+    WWW postRequest = new WWW("https://promo.example/api.php", form);
     yield return postRequest;
     // Failed requests or non-success replies leave the flag unset, so the next start tries again.
     if (string.IsNullOrEmpty(postRequest.error))
@@ -93,6 +93,7 @@ public class Storm8CrossPromoController : MonoBehaviour {
     {
       Debug.LogError("Can't send request. Error " + postRequest.error.ToString());
     }
+    postRequest.Dispose();
   }
 
   private string CheckString(string s)

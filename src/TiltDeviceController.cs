@@ -28,6 +28,11 @@ public class TiltDeviceController : MonoBehaviour
 		UIManager.OnChangeUIStateEvent += EnableGyro;		
 	}
 
+	void OnDestroy()
+	{
+		UIManager.OnChangeUIStateEvent -= EnableGyro;
+	}
+
 	void EnableGyro(UIState newState)
 	{
 		// Reads the manager's current state: a change made inside another change's event (to GAME
@@ -47,7 +52,7 @@ public class TiltDeviceController : MonoBehaviour
 		MaxTiltAngle = float.Parse(v);
 	}
 	void ChangeInputThresholdNormalize(string v)	{		
-		ReturnSpeed = float.Parse(v);
+		tiltThresholdNormalize = float.Parse(v);
 	}	
 	
 	void Update()

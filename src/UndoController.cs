@@ -28,9 +28,8 @@ public class UndoController : MonoBehaviour
 		MoveList = new List<CardMove>();
 		for(int i = 0; i < UndoButtons.Length; i++)
 		{
-			// Listeners are added on every enable but never removed, so repeated enables add more
-			// than one UndoMove call per click.
-			UndoButtons[i].onClick.AddListener(() => UndoMove());
+			// Removed again in OnDisable, so repeated enables keep one UndoMove call per click.
+			UndoButtons[i].onClick.AddListener(UndoMove);
 		}
 
 		// Without ads, undo is unlimited and the counters are hidden; this is also pushed to the
@@ -68,6 +67,10 @@ public class UndoController : MonoBehaviour
 
 	void OnDisable()
 	{
+		for(int i = 0; i < UndoButtons.Length; i++)
+		{
+			UndoButtons[i].onClick.RemoveListener(UndoMove);
+		}
 		CardGamelogic.RestartGameEvent -= CardGamelogic_RestartGameEvent;
 		CardGamelogic.IncreasementUndoCounterEvent -= CardGamelogic_IncreasementUndoCounterEvent;
 		IAPController.OnFinishPurchasedRemoveAd -= IAPController_OnFinishPurchasedRemoveAd;

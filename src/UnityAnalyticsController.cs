@@ -19,11 +19,17 @@ public class UnityAnalyticsController : MonoBehaviour {
     void Awake()
     {
         StartTime = Time.time;
-        // These handlers are subscribed in Awake and never removed, so the static events keep a
-        // reference to this component.
+        // These handlers are subscribed in Awake and removed in OnDestroy.
         UIManager.OnChangeUIStateEvent += UIManager_OnChangeUIStateEvent;
         UndoController.OnPressUndoEvent += UndoController_OnPressUndoEvent;
         HintController.OnHintButtonPress += HintController_OnHintButtonPress;
+    }
+
+    void OnDestroy()
+    {
+        UIManager.OnChangeUIStateEvent -= UIManager_OnChangeUIStateEvent;
+        UndoController.OnPressUndoEvent -= UndoController_OnPressUndoEvent;
+        HintController.OnHintButtonPress -= HintController_OnHintButtonPress;
     }
 
     void Start()
@@ -39,6 +45,7 @@ public class UnityAnalyticsController : MonoBehaviour {
         Analytics.CustomEvent("GameLogin", new Dictionary<string, object>
         {
             { "login", true },
+            { "platform", platform },
             { "deviceType", device },
             { "deviceModel", SystemInfo.deviceModel },
             { "deviceID", string.Empty },

@@ -74,9 +74,8 @@ public static class Utilities
     {
         var t = 0.0f;
         var initPos = currentTransform.position;
-        // The loop reads currentTransform every frame and has no null check, so destroying the
-        // object mid-move throws.
-        while (t <= 1.0f)
+        // The loop stops when the object is destroyed mid-move; the callback still runs.
+        while (t <= 1.0f && currentTransform != null)
         {
             // A moveDuration of 0 makes t infinite, so the loop ends after one frame.
             t += Time.deltaTime / moveDuration;
@@ -105,7 +104,7 @@ public static class Utilities
         // rotation is never restored, so the card ends tilted at newPosition.
         Quaternion desiredRotation = Quaternion.AngleAxis(offsetZAngle, currentTransform.forward) * currentTransform.rotation;
 
-        while (dif <= moveDuration)
+        while (dif <= moveDuration && currentTransform != null)
         {
             float ratio = dif / moveDuration;
             currentTransform.position = Vector3.Lerp(initPos, newPosition, ratio);

@@ -47,11 +47,13 @@ public class ValidPyramidCardMove : CardMove
 			PyramidCardMoveData cardData = new PyramidCardMoveData();
 			cardData.card = new CardData(move.Key.GetCard().GetCardSuitIntValue(), move.Key.GetCard().GetCardIntValue(), move.Key.CardSlot);
 			cardData.moveInfo = move.Value;
-			// The lookup throws when a card was added without blocked info, because only non-null
-			// lists are stored.
-			foreach(var blockedCard in blockedCardInfo[move.Key])
+			// Only non-null lists are stored, so a card added without blocked info has none to write.
+			if(blockedCardInfo.ContainsKey(move.Key))
 			{
-				cardData.blockedCards.Add(new CardData(blockedCard.GetCard().GetCardSuitIntValue(), blockedCard.GetCard().GetCardIntValue(), blockedCard.CardSlot));
+				foreach(var blockedCard in blockedCardInfo[move.Key])
+				{
+					cardData.blockedCards.Add(new CardData(blockedCard.GetCard().GetCardSuitIntValue(), blockedCard.GetCard().GetCardIntValue(), blockedCard.CardSlot));
+				}
 			}
 			data.pyramidValidMove.Add(cardData);
 		}

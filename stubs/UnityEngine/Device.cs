@@ -14,7 +14,7 @@ namespace UnityEngine
 
     public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
 
-    public enum RuntimePlatform { Android = 11 }
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
 
     public enum SystemLanguage { English = 10 }
 

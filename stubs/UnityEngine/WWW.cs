@@ -17,7 +17,7 @@ namespace UnityEngine
         public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
     }
 
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(10) };
         readonly Task<HttpResponseMessage> request;
@@ -59,6 +59,8 @@ namespace UnityEngine
         }
 
         public override bool keepWaiting { get { Complete(); return false; } }
+        /// <summary>Releases the answer; a request still under way is left to finish.</summary>
+        public void Dispose() { if (request != null && request.IsCompletedSuccessfully) request.Result.Dispose(); }
         public string error { get { Complete(); return failure; } }
         public string text { get { Complete(); return body == null ? "" : System.Text.Encoding.UTF8.GetString(body); } }
 
