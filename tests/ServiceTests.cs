@@ -198,6 +198,10 @@ public class ServiceJobTests
         HostRun required = new HostRun("click No\nclick OK", data, server: server.Url);
         Assert.Contains("[UpdateNoXPrompt(Clone)]\n  buttons: OK\n  Message: Update required", required.Screens[1]);
         Assert.Contains("open url: ", required.Last);
+        server.Write("clientVersionRequired=1.25", "versionRequiredMessage=Update required");
+        Assert.DoesNotContain("UpdateNoXPrompt", new HostRun("click No", server: server.Url).Last); // older than 2.4
+        File.WriteAllText(server.Vars, "{\"status\":\"error\"}");
+        Assert.Contains("Undos: 10\n  Hints: 5", new HostRun("click No\nclick Classic", server: server.Url).Last);
     }
 
     [Fact]
@@ -286,6 +290,14 @@ public class ServiceInProcessTests
             string watched = game.Run("click Watch");
             Assert.DoesNotContain("ad: rewarded video", watched);
             Assert.Contains("[RewardedVideoNotReadyPanel]\n  buttons: OK", watched);
+        }
+        using (InProcessGame game = new InProcessGame(server.Url))
+        {
+            game.Start();
+            game.Run(OutOfHints);
+            game.Call("Plugins", "MoPub", "AnswerNoFillForTest", true);
+            Assert.Contains("ad: rewarded video", game.Run("click Watch")); // the next one never loads
+            Assert.Contains("[RewardedVideoNotReadyPanel]\n  buttons: OK", game.Run(OutOfHints.Skip(2).Append("click Watch").ToArray()));
         }
     }
 
