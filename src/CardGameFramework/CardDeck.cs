@@ -70,8 +70,8 @@ namespace CardGameFramework
             int num = cards.Count;
             for (int i = 0; i < num; i++)
             {
-                // Each position is swapped with any index in the whole list, including itself.
-                int random = Random.Range(0, num);
+                // Each position is swapped with itself or a later one, so every order is equally likely.
+                int random = Random.Range(i, num);
                 Card tempCard = cards[i];
                 cards[i] = cards[random];
                 cards[random] = tempCard;
