@@ -42,12 +42,12 @@ public class DeviceSettingsTests
     [Fact]
     public void RotationRelaysTheTableArrowsAndUi()
     {
-        string[] s = new HostRun("click No\nclick Classic\nclick Hint\nwhere QD\nwhere deck\nwhere arrows\nrotate landscape\nwhere QD\nwhere deck\nwhere arrows\n" +
-            "where Panel-Game Screen\nrotate portrait\nwhere QD\nwhere deck\nwhere Panel-Game Screen\nclick Menu\nclick Home\nclick Settings\n" +
-            "rotate landscape\nwhere Panel-Settings\nrotate portrait\nwhere Panel-Settings").Screens;
+        string[] s = new HostRun("click No\nclick Classic\nclick Hint\nwhere QS\nwhere deck\nwhere arrows\nrotate landscape\nwhere QS\nwhere deck\nwhere arrows\n" +
+            "where Panel-Game Screen\nrotate portrait\nwhere QS\nwhere deck\nwhere Panel-Game Screen\nclick Menu\nclick Home\nclick Settings\n" +
+            "rotate landscape\nwhere Panel-Settings\nrotate portrait\nwhere Panel-Settings", null, 167).Screens;
         Assert.NotEqual(At(s[4]), At(s[8]));
         Assert.NotEqual(At(s[5]), At(s[9]));
-        Assert.Contains(X(s[8]) + ",", s[10]); // an arrow still under QD
+        Assert.Contains(X(s[8]) + ",", s[10]); // an arrow still under QS
         Assert.DoesNotContain(X(s[4]) + ",", s[10]);
         Assert.Contains("last LandscapeLayout", s[11]);
         Assert.Equal(At(s[4]), At(s[13]));
@@ -60,7 +60,7 @@ public class DeviceSettingsTests
     [Fact]
     public void TiltMovesEdgeCardPartsUpToTheirCapsAndLevelReturnsThem()
     {
-        string[] s = new HostRun("click No\nclick Classic\ntilt 2\nwait 5\nwhere AD\ntilt 0\nwait 10\nwhere AD").Screens;
+        string[] s = new HostRun("click No\nclick Classic\ntilt 2\nwait 5\nwhere AD\ntilt 0\nwait 10\nwhere AD", null, 167).Screens;
         Assert.Equal(new[] { -0.01, -0.005, -0.007 }, Parts(s[5]));
         Assert.All(Parts(s[8]), x => Assert.True(Math.Abs(x) < 0.0001));
     }

@@ -3,12 +3,12 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>The Klondike table (host option klondike), seed 1 unless said. Moves: a card code taps
+/// <summary>The Klondike table (host option klondike), seed 722 unless said. Moves: a card code taps
 /// it, "-" taps the stock, "a>b" drags a onto b (f1..f4 foundations, c1..c7 column tops),
 /// u and h click Undo and Hint. Screens[2 + i] is the screen after move i.</summary>
 public class KlondikeTests
 {
-    static HostRun Play(string moves, int seed = 1, string more = "")
+    static HostRun Play(string moves, int seed = 722, string more = "")
     {
         string script = string.Join("\n", moves.Split(' ').Where(m => m != "").Select(m => m == "-" ? "tap deck" : m == "u" ? "click Undo"
             : m == "h" ? "click Hint" : m.Contains(">") ? "drag " + m.Replace(">", " ") : "tap " + m));
@@ -54,59 +54,60 @@ public class KlondikeTests
     [Fact]
     public void TapsGoToAFoundationOntoACardAndAKingIntoAnEmptyColumnAndUndoTakesEachBack()
     {
-        HostRun run = Play("AH 5S 3D JC - KD u u u u u u AH 10D>JC");
+        HostRun run = Play("AH 5D 4C 3D - - KD u u u u u u u AH 3D>4C");
         string[] s = run.Screens;
         Assert.Equal("AH - - -", Line(s[3], "foundations"));
-        Assert.Equal("3S* JS* JD* 2S* 7S* 10D", Col(s[3], 7));
-        Assert.Equal("9C* 2C* 5C* 2D* 2H* 6H 5S", Col(s[4], 6));
-        Assert.Equal("10C* KS* 6C", Col(s[4], 4));
-        Assert.Equal("JH* QH JC", Col(s[6], 3));
-        Assert.Equal("", Col(s[6], 1));
-        Assert.Equal("KD", Col(s[8], 1));
-        Assert.Equal("23  drawn: - (0)", Line(s[8], "stock"));
+        Assert.Equal("3D", Col(s[3], 2));
+        Assert.Equal("8H* 8S* 6S* 5S* 6C 5D", Col(s[4], 5));
+        Assert.Equal("4D* 10H", Col(s[4], 3));
+        Assert.Equal("10D* QD* QH", Col(s[6], 4));
+        Assert.EndsWith("6C 5D 4C 3D", Col(s[6], 5));
+        Assert.Equal("", Col(s[6], 2));
+        Assert.Equal("KD", Col(s[9], 2));
+        Assert.Equal("22  drawn: QS (1)", Line(s[9], "stock"));
 
-        Assert.Equal("23  drawn: KD (1)", Line(s[9], "stock"));
-        Assert.Equal("", Col(s[9], 1));
-        Assert.Equal("24  drawn: - (0)", Line(s[10], "stock"));
-        Assert.Equal("JC", Col(s[11], 1));
-        Assert.Equal("JH* QH* 3D", Col(s[12], 3));
-        Assert.Equal(Table(s[2]), Table(s[14]));
-        Assert.Equal("JC 10D", Col(run.Last, 1)); // uncovered, covered again by an undo, uncovered again: free
+        Assert.Equal("22  drawn: KD (2)", Line(s[10], "stock"));
+        Assert.Equal("", Col(s[10], 2));
+        Assert.Equal("24  drawn: - (0)", Line(s[12], "stock"));
+        Assert.Equal("3D", Col(s[13], 2));
+        Assert.Equal("10D* QD* QH* 4C", Col(s[14], 4));
+        Assert.Equal(Table(s[2]), Table(s[16]));
+        Assert.Equal("10D* QD* QH* 4C 3D", Col(run.Last, 4)); // uncovered, covered again by an undo, uncovered again: free
     }
 
     [Fact]
     public void DragsMoveByWhereTheCardIsDroppedAndADropOnNothingReturnsIt()
     {
-        string[] s = Play("AH>f2 5S>6H 3D>4S JC>QH 3C>c1 - KD>c1").Screens;
+        string[] s = Play("AH>f2 5D>6C 4C>5D 3D>4C 6D>c2 - - KD>c2").Screens;
         Assert.Equal("- AH - -", Line(s[3], "foundations"));
-        Assert.EndsWith("6H 5S", Col(s[4], 6));
-        Assert.Equal("JH* QH JC", Col(s[6], 3));
+        Assert.EndsWith("6C 5D", Col(s[4], 5));
+        Assert.EndsWith("6C 5D 4C 3D", Col(s[6], 5));
         Assert.Contains("sound: invalidMoveSound", s[7]);
-        Assert.Equal("9D* 3C", Col(s[7], 2));
-        Assert.Equal("KD", Col(s[9], 1));
+        Assert.Equal("JC* AD* 9H* 4H* AS* 6D", Col(s[7], 6));
+        Assert.Equal("KD", Col(s[10], 2));
     }
 
     [Fact]
     public void DrawnCardsPlayOntoTheTableAndTheFoundationsAndAnEmptyStockRefreshes()
     {
-        HostRun run = Play("AH 5S - - 4H" + Dashes(12) + "AC" + Dashes(11));
-        Assert.Equal("22  drawn: 4H (2)", Line(run.Screens[6], "stock"));
-        Assert.EndsWith("6H 5S 4H", Col(run.Screens[7], 6));
-        Assert.Equal("22  drawn: KD (1)", Line(run.Screens[7], "stock"));
-        Assert.Equal("AH AC - -", Line(run.Screens[20], "foundations"));
-        Assert.Equal("0  drawn: 6D (22)", Line(run.Screens[30], "stock"));
-        Assert.Equal("21  drawn: KD (1)", Line(run.Last, "stock"));
+        HostRun run = Play("AH" + Dashes(6) + "2H" + Dashes(2) + "5H" + Dashes(17));
+        Assert.Equal("2H - - -", Line(run.Screens[10], "foundations"));
+        Assert.Equal("16  drawn: 5H (7)", Line(run.Screens[12], "stock"));
+        Assert.EndsWith("6C 5H", Col(run.Screens[13], 5));
+        Assert.Equal("16  drawn: KC (6)", Line(run.Screens[13], "stock"));
+        Assert.Equal("0  drawn: 7C (22)", Line(run.Screens[29], "stock"));
+        Assert.Equal("21  drawn: QS (1)", Line(run.Last, "stock"));
     }
 
     [Fact]
     public void HintShowsAMoveOntoACardAKingIntoAnEmptyColumnAndNoPreviewOfADraw()
     {
-        string[] s = Play("AH h 3D JC - h").Screens;
-        Assert.Equal("5S, 6H", Line(s[4], "arrows"));
-        Assert.Equal("drawn KD, c1", Line(s[8], "arrows"));
+        string[] s = Play("AH h 3D - - h").Screens;
+        Assert.Equal("5D, 6C", Line(s[4], "arrows"));
+        Assert.Equal("drawn KD, c2", Line(s[8], "arrows"));
         Assert.Equal(3, HostRun.Count(s[8], "Hints"));
 
-        string onlyDraw = Play("h", 28).Last; // no table move: the draw preview is skipped in Classic
+        string onlyDraw = Play("h", 26).Last; // no table move: the draw preview is skipped in Classic
         Assert.DoesNotContain("arrows:", onlyDraw);
         Assert.Equal(4, HostRun.Count(onlyDraw, "Hints"));
     }
@@ -114,13 +115,13 @@ public class KlondikeTests
     [Fact]
     public void AutocompleteWaitsForAnEmptyDrawnPileThenFinishesTheFoundationsAndWins()
     {
-        HostRun run = Play("3D 5S AH 10D 6H 2H 2D JC - KD - 4H 3C - QS - 9S - 4D - - - - 8H 7S 2S JD - 10H - 5H 4S 8S - 3H - - AC"
-            + " - - AS - - - - - AD - 7D 6C QH - - 6D 5C 2C 8D 7C 9C KS 9D KC - QD JS - 10S 10C - - - KH - - QC - 9H 8C 2D 3C 4C - 6S - 5D 2S",
-            1, "click Autocomplete\nwait 20");
+        HostRun run = Play("AH 5D 4C QH 5C 2S AC 6C 3D - - KD QS - - - JS 10H 4D>5C - 2H - KC QD - - 2C - JD - 3C - 10S - - 9S - 9D - - 3H -"
+            + " - - - - - - - - 8C 7H 3S 9C 8D KH - - QC - - - - - 7S 6D AS 2S 3S 4S 5S 6S 4H 8S - JH 10C 9H AD 2D - 7D - 7C 3D 6H 5H",
+            722, "click Autocomplete\nwait 20");
         string[] s = run.Screens;
-        Assert.Equal("0  drawn: 5D (2)", Line(s[83], "stock"));
-        Assert.Contains("buttons: Undo, Hint", s[83]);
-        Assert.Contains("buttons: Undo (disabled), Hint (disabled)", s[88]);
+        Assert.Equal("0  drawn: 6H (2)", Line(s[87], "stock"));
+        Assert.Contains("buttons: Undo, Hint", s[87]);
+        Assert.Contains("buttons: Undo (disabled), Hint (disabled)", s[89]);
         Assert.Equal("GAME_WIN", HostRun.State(run.Last));
         Assert.Equal("KH KC KS KD", Line(run.Last, "foundations"));
         Assert.DoesNotContain("Time: 00:00", run.Last);

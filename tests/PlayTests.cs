@@ -2,14 +2,14 @@ using System.Linq;
 using Xunit;
 
 /// <summary>Pairing by tap and drag, drawing, refreshing and losing, with their sounds and
-/// effects, on the seed 1 Classic deal: row 7 is AD 10S JH 6S 8C 2C QD, the stock starts 6H 3C 6D
-/// QC 2D 10D 3S KC.</summary>
+/// effects, on the seed 167 Classic deal: row 7 is 10C 2S JH JC QS 10D AD, the stock starts 9C 3S
+/// 5H 7S 9S 8D KC.</summary>
 public class PlayTests
 {
     static readonly HostRun Play = new HostRun(string.Join("\n", "click No", "click Classic",
-        "tap 4S", "tap 10S", "tap 10S", "tap AD", "tap QD", "tap 10S", "tap 8C", "tap JH", "tap 2C",
-        "drag 6S 8C", "drag 6S deck", "tap deck", "tap deck", "drag 10S 3C",
-        "tap deck", "tap deck", "tap deck", "tap deck", "tap deck", "tap deck", "tap KC"));
+        "tap 8H", "tap 10C", "tap 10C", "tap QS", "tap AD", "tap 10C", "tap JH", "tap 2S", "tap JC",
+        "drag 10D JH", "drag 10D deck", "tap deck", "tap deck", "drag 10C 3S",
+        "tap deck", "tap deck", "tap deck", "tap deck", "tap deck", "tap KC"), null, 167);
 
     static string[] Row7(int command) { return HostRun.Row(Play.Screens[command], "row 7"); }
 
@@ -18,15 +18,15 @@ public class PlayTests
     {
         Assert.Contains("sound: tapBlockCardSound", Play.Screens[3]); // a covered card only sounds
         Assert.DoesNotContain(Row7(3), c => c.EndsWith("+"));
-        Assert.Contains("22:10S+", Row7(4));
-        Assert.Contains("22:10S", Row7(5)); // a second tap deselects
-        Assert.Equal(new[] { "22:10S", "23:JH", "24:6S", "25:8C", "26:2C" }, Row7(7));
+        Assert.Contains("21:10C+", Row7(4));
+        Assert.Contains("21:10C", Row7(5)); // a second tap deselects
+        Assert.Equal(new[] { "21:10C", "22:2S", "23:JH", "24:JC", "26:10D" }, Row7(7));
         Assert.Equal(2, HostRun.Count(Play.Screens[7], "pile"));
-        Assert.Contains("camera: shook, back in place", Play.Screens[9]); // 10 + 8: the wrong pair shakes
-        Assert.Equal(new[] { "22:10S", "23:JH", "24:6S", "25:8C", "26:2C" }, Row7(9)); // and its selection clears
-        Assert.Contains("20:4S", HostRun.Row(Play.Screens[11], "row 6")); // uncovered by JH and 2C
+        Assert.Contains("camera: shook, back in place", Play.Screens[9]); // 10 + J: the wrong pair shakes
+        Assert.Equal(new[] { "21:10C", "22:2S", "23:JH", "24:JC", "26:10D" }, Row7(9)); // and its selection clears
+        Assert.Contains("18:8H", HostRun.Row(Play.Screens[11], "row 6")); // uncovered by 2S and JC
         Assert.Equal(20, HostRun.Count(Play.Screens[11], "Score")); // the wrong pair ended the combo
-        Assert.Contains("stock: 16  drawn: 3S (6)  pile: 7", Play.Screens[23]); // the drawn king went alone
+        Assert.Contains("stock: 17  drawn: 8D (5)  pile: 7", Play.Screens[22]); // the drawn king went alone
     }
 
     [Fact]
@@ -35,18 +35,18 @@ public class PlayTests
         foreach (int drag in new[] { 12, 13 })
         {
             Assert.Contains("camera: shook, back in place", Play.Screens[drag]);
-            Assert.Equal(new[] { "22:10S", "24:6S", "25:8C" }, Row7(drag)); // 6S back in its slot
+            Assert.Equal(new[] { "21:10C", "23:JH", "26:10D" }, Row7(drag)); // 10D back in its slot
         }
-        Assert.Contains("stock: 22  drawn: 3C (2)  pile: 4", Play.Screens[15]);
-        Assert.Contains("stock: 22  drawn: 6H (1)  pile: 6", Play.Screens[16]); // 10S and the drawn 3C
-        Assert.Equal(new[] { "24:6S", "25:8C" }, Row7(16));
+        Assert.Contains("stock: 22  drawn: 3S (2)  pile: 4", Play.Screens[15]);
+        Assert.Contains("stock: 22  drawn: 9C (1)  pile: 6", Play.Screens[16]); // 10C and the drawn 3S
+        Assert.Equal(new[] { "23:JH", "26:10D" }, Row7(16));
     }
 
     [Fact]
     public void DrawTurnsTheNextStockCardOntoTheDrawnPile()
     {
         Assert.Contains("stock: 24  drawn: - (0)", Play.Screens[13]);
-        Assert.Contains("stock: 23  drawn: 6H (1)", Play.Screens[14]);
+        Assert.Contains("stock: 23  drawn: 9C (1)", Play.Screens[14]);
     }
 
     [Fact]
@@ -55,15 +55,15 @@ public class PlayTests
         string pair = Play.Screens[7];
         foreach (string cue in new[] { "validMoveSound", "cardMatchSound", "landingOnPileSound" })
             Assert.Contains("sound: " + cue, pair);
-        Assert.Contains("DiamondParticle, DiamondParticle2", pair); // AD and QD on their way to the pile
+        Assert.Contains("SpadeParticle, DiamondParticle2", pair); // QS and AD on their way to the pile
         Assert.Contains("sound: invalidMoveSound", Play.Screens[9]);
-        Assert.Contains("PileParticle", Play.Screens[23]); // a king lands on the pile
+        Assert.Contains("PileParticle", Play.Screens[22]); // a king lands on the pile
     }
 
     [Fact]
     public void MenuOverlayStopsTimeAndHomeEndsTheGameAndRestartDealsAnew()
     {
-        HostRun run = new HostRun("click No\nclick Classic\ndrag AD QD\nclick Menu\nwait 3\nclick Close\nwait 2\nclick Menu\nclick Restart\nclick Menu\nclick Home");
+        HostRun run = new HostRun("click No\nclick Classic\ndrag QS AD\nclick Menu\nwait 3\nclick Close\nwait 2\nclick Menu\nclick Restart\nclick Menu\nclick Home", null, 167);
         string[] s = run.Screens;
         Assert.Equal("HOME_OVERLAY", HostRun.State(s[4]));
         Assert.Contains("[Panel-Home Menu Overlay]", s[4]);
@@ -99,9 +99,9 @@ public class PlayTests
         // 24 draws empty the stock; each refresh turns the drawn pile back and draws its first
         // card again, so 23 more draws empty it once more.
         string refreshes = string.Concat(Enumerable.Repeat("\ntap deck" + string.Concat(Enumerable.Repeat("\ntap deck", 23)), 3));
-        HostRun run = new HostRun("click No\nclick Classic" + string.Concat(Enumerable.Repeat("\ntap deck", 24)) + refreshes + "\ntap deck");
-        Assert.Contains("stock: 0  drawn: 10H (24)", run.Screens[26]);
-        Assert.Contains("stock: 23  drawn: 6H (1)", run.Screens[27]); // the first refresh
+        HostRun run = new HostRun("click No\nclick Classic" + string.Concat(Enumerable.Repeat("\ntap deck", 24)) + refreshes + "\ntap deck", null, 167);
+        Assert.Contains("stock: 0  drawn: JS (24)", run.Screens[26]);
+        Assert.Contains("stock: 23  drawn: 9C (1)", run.Screens[27]); // the first refresh
         Assert.Equal("GAME", HostRun.State(run.Screens[run.Screens.Length - 2]));
         Assert.Equal("GAME_LOSE", HostRun.State(run.Last));
         Assert.Contains("[Panel-Game Lose]", run.Last);

@@ -2,25 +2,27 @@ using System;
 using System.Linq;
 using Xunit;
 
-/// <summary>Score, autocomplete, the win and the rating on the second win, on seed 1.</summary>
+/// <summary>Score, autocomplete, the win and the rating on the second win, on seed 167 (Strategy: seed 1).</summary>
 public class WinTests
 {
-    // Two games that win, found for seed 1 ("d" taps the stock). The wrong pair at the start of
+    // Two games that win, found for seed 167 ("d" taps the stock). The wrong pair at the start of
     // the first shakes the camera, whose random offsets give the second deal; the first ends with
-    // 7D left and 6C drawn, which the autocomplete button clears.
-    const string FirstGame = "tap 10S,tap JH,drag AD QD,drag JH 2C,d,d,drag 10S 3C,drag 9D 4S,d,d,drag AC QC,d,d,d,d,tap KC,d,d,d,"
-        + "drag 8C 5D,d,d,drag 6S 7H,tap KS,drag 9H 4H,drag QS AH,d,d,d,d,d,d,d,drag JS 2H,d,drag 5C 8H,d,d,d,d,d,d,drag JD 2D,"
-        + "drag 10C 3D,tap KH,drag 4C 9S,d,d,d,drag 5H 8D,d,drag 9C 4D,d,drag 2S JC,tap KD,d,drag AS QH,d,d,d,d,click Autocomplete";
-    const string SecondGame = "drag 7H 6H,d,d,drag 10S 3D,drag AS QC,d,d,d,drag AD QS,d,d,drag 7D 6D,tap KS,d,d,d,d,drag 10C 3H,d,"
-        + "drag JS 2H,drag 2D JH,drag 3S 10D,d,drag 4S 9S,d,drag 8C 5S,d,d,d,drag 4C 9C,d,drag 7S 6C,drag 3C 10H,d,d,d,tap KC,d,tap KD,"
-        + "d,d,d,d,d,d,drag 9H 4D,drag 6S 7C,drag 2C JC,d,d,d,drag 5D 8H,d,d,drag 5C 8S,d,d,d,drag JD 2S,tap KH";
+    // 7D left and 6H drawn, which the autocomplete button clears.
+    const string FirstGame = "tap 10C,tap JH,drag 2S JH,drag 2C JC,drag QS AD,d,d,drag 10C 3S,drag 4S 9C,drag 3C 10D,tap KH,"
+        + "drag 7C 6D,tap KS,d,drag 8H 5H,d,d,d,d,tap KC,d,d,d,d,d,drag 9D 4H,d,d,d,drag 2D JD,drag QH AH,drag 7H 6S,d,d,d,d,d,d,d,"
+        + "drag QD AS,d,tap KD,d,d,drag 6C 7S,d,d,d,drag QC AC,drag 4D 9H,d,d,d,d,d,drag 10H 3H,d,d,d,d,d,d,d,d,d,d,"
+        + "click Autocomplete";
+    const string SecondGame = "drag 3H 10C,drag 8D 5D,drag QH AH,drag 7D 6D,tap KS,drag 8H 5S,d,drag 9S 4C,drag 10S 3C,d,d,d,"
+        + "tap KD,d,drag AC QD,drag 8C 5C,d,d,drag 3D 10D,d,d,tap KC,d,drag 2H JC,d,d,d,d,d,drag QC AS,d,d,d,drag 9C 4H,d,"
+        + "drag AD QS,drag 6S 7C,d,d,d,tap KH,d,d,d,d,d,d,d,d,drag 8S 5H,d,d,drag 7S 6H,d,d,d,drag 9H 4D,d,d,d,d,d,d,drag 6C 7H,d,"
+        + "drag 4S 9D";
 
     static readonly HostRun Later = TwoWins("Later"), Yes = TwoWins("Yes", ",wait 10");
 
     static HostRun TwoWins(string answer, string onPrompt = "")
     {
         string script = "click No,click Classic," + FirstGame + ",wait 5,click New Game," + SecondGame + onPrompt + ",click " + answer + ",wait 5";
-        return new HostRun(string.Join("\n", script.Split(',').Select(c => c == "d" ? "tap deck" : c)));
+        return new HostRun(string.Join("\n", script.Split(',').Select(c => c == "d" ? "tap deck" : c)), null, 167);
     }
 
     static int Win(HostRun run) { return Array.FindIndex(run.Screens, s => HostRun.State(s) == "GAME_WIN"); }
@@ -72,7 +74,7 @@ public class WinTests
     public void OnePressAutocompletesOnceAfterAnotherPairWhileTheButtonShows()
     {
         // Seed 1 Strategy: the button shows after the 23rd pile move; one more pair, then one press.
-        string taps = "AD QD 10S 3H JH 2C 9D 4S 8C 5S AH QH 8D 5D KC 3S 10H 6S 7C KS AC QS 9H 4H 6D 7S 3C 10D JS 2D 5C 8H JD 2H 10C 3D KH 2S JC 4C 9S 9C 4D AS QC";
+        string taps = "KC 5C 8S KH 7S 6S JH 2C 7H 6C 9D 4C QH AH AD QC 10D 3S JD 2D 4S 9S 4H 9C 8H 5H 10C 3D AC QD 5D 8D 6D 7D 10S 3H 2S JC KS 9H 4D QS AS 10H 3C";
         HostRun run = new HostRun("click No\nclick Strategy\n" + string.Join("\n", taps.Split(' ').Select(c => "tap " + c)) + "\nclick Autocomplete");
         Assert.Contains("Autocomplete", run.Screens[run.Screens.Length - 3]);
         Assert.Equal("GAME_WIN", HostRun.State(run.Last));
@@ -82,7 +84,7 @@ public class WinTests
     [Fact]
     public void PileMovesScoreTenPlusFiveAComboStepAndHintOrUndoCostAPointAndAMove()
     {
-        HostRun run = new HostRun("click No\nclick Classic\ndrag AD QD\ndrag JH 2C\nclick Hint\nclick Undo\nwait 3");
+        HostRun run = new HostRun("click No\nclick Classic\ndrag QS AD\ndrag JC 2S\nclick Hint\nclick Undo\nwait 3", null, 167);
         int[] scores = run.Screens.Skip(2).Select(s => HostRun.Count(s, "Score")).ToArray();
         int[] moves = run.Screens.Skip(2).Select(s => HostRun.Count(s, "Moves")).ToArray();
         Assert.Equal(new[] { 0, 10, 25, 24, 8, 8 }, scores); // the undo also takes back the pair's 15
