@@ -2,6 +2,7 @@ using System.Linq;
 using CardGameFramework;
 using Xunit;
 
+[Collection("engine")]
 public class CardTests
 {
     [Fact]
@@ -10,6 +11,16 @@ public class CardTests
         Card[] cards = CardDeck.GenerateRegularCardDeck().cards.ToArray();
         Assert.Equal(52, cards.Length);
         Assert.Equal(52, cards.Select(c => c.GetCardAsset()).Distinct().Count());
+    }
+
+    [Fact]
+    public void ShuffleTopsTheDeckWithEveryCardEquallyOften()
+    {
+        // Unshuffled, the deck runs AC AD AH AS 2C ... KS; each card should come first in about
+        // 1000 of 52000 decks.
+        Card[] tops = Enumerable.Range(0, 52000).Select(i => CardDeck.GenerateRegularCardDeck().cards[0]).ToArray();
+        Assert.InRange(tops.Count(c => c.Equals(new Card(CardType.Diamond, 1))), 850, 1150);
+        Assert.InRange(tops.Count(c => c.Equals(new Card(CardType.Spades, 13))), 850, 1150);
     }
 
     [Fact]
