@@ -32,9 +32,9 @@ public class ResumeTests
         Assert.Equal("GAME_LOSE", HostRun.State(run.Last));
         Assert.False(File.Exists(save));
 
-        string damaged = Path.Combine(HostRun.NewDataPath(), "Pyramid_Solitaire_Data.json");
+        string fresh = HostRun.NewDataPath(), damaged = Path.Combine(fresh, "Pyramid_Solitaire_Data.json");
         File.WriteAllText(damaged, "{\"GameMode\":0,\"cardGameData\":{\"Score"); // cut short while writing
-        Assert.Equal("HOME", HostRun.State(new HostRun("click No", Path.GetDirectoryName(damaged)).Last)); // starts as with no save
+        Assert.Equal("HOME", HostRun.State(new HostRun("click No", fresh).Last)); // starts as with no save
         Assert.False(File.Exists(damaged));
     }
 
